@@ -1,0 +1,55 @@
+using System;
+
+namespace EvdeRex.HiQNet.Core.DataTypes
+{
+    /// <summary>
+    /// Signed one-byte value, stored as its raw byte.
+    /// </summary>
+    public class BYTE : DataType<sbyte>, IByteArray
+    {
+        #region Constructors
+
+        public BYTE(byte data)
+        {
+            _data = new byte[] { data };
+        }
+
+        public BYTE(byte[] data)
+            : base(data)
+        {
+            if (data.Length != 1)
+                throw new Exception("Invalid byte[] length for this data type");
+        }
+
+        public BYTE(sbyte data)
+        {
+            // Convert.ToByte throws OverflowException for negative values.
+            _data = new[] { Convert.ToByte(data) };
+        }
+
+        #endregion
+
+        #region Overrides of DataType
+
+        public override sbyte Value
+        {
+            get
+            {
+                if (_data.Length > 0)
+                    return Convert.ToSByte(_data[0]);
+
+                throw new Exception("A value has not been assigned to this data type");
+            }
+        }
+
+        #endregion
+
+        public byte[] GetBytes()
+        {
+            return _data;
+        }
+
+        public static int DayaTypeLength = 1;
+
+    }
+}

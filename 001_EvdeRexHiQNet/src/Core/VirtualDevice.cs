@@ -1,0 +1,6 @@
+namespace EvdeRex.HiQNet.Core
+{
+    public class VirtualDevice
+    {
+    }
+}

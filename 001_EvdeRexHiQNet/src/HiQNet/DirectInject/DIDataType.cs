@@ -1,0 +1,16 @@
+namespace HiQNet.DirectInject
+{
+    public enum DIDataType
+    {
+        /// <summary>
+        /// Values run from 0 to 6 in order, with no gaps.
+        /// </summary>
+        Percentage = 0,
+        Discrete = 1,
+        Scaler = 2,
+        Gain = 3,
+        Delay = 4,
+        Frequency = 5,
+        Logarithmic = 6
+    }
+}

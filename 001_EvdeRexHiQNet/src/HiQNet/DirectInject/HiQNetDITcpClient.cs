@@ -1,0 +1,10 @@
+namespace HiQNet.DirectInject
+{
+    public class HiQNetDITcpClient
+    {
+        public HiQNetDITcpClient()
+        {
+            
+        }
+    }
+}

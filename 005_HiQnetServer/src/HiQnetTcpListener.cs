@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Sockets;
+using System.Net;
+
+using HiQnetServer.Interfaces;
+using EvdeRex.HiQNet.Core;
+using System.Threading;
+
+
+namespace HiQnetServer
+{
+    /// <summary>
+    /// Accepts TCP connections on port 3804, reads the bytes already buffered on each one, and
+    /// passes them to the parser as one command.
+    /// </summary>
+    public class HiQnetTcpListener
+    {
+        private TcpListener _listener;
+        private IByteParser _parser;
+        
+        private Thread _listenerThread;
+
+        private ManualResetEvent tcpClientConnected = new ManualResetEvent(false);
+
+
+        private readonly int buffersize = 1024;
+
+
+        public HiQnetTcpListener(IByteParser parser)
+        {
+            _parser = parser;
+        }
+
+
+        private void ListenerThread()
+        {
+            _listener = new TcpListener(IPAddress.Any, 3804);
+            _listener.Start();
+            while (true)
+            {
+                try
+                {
+                    // Reset before each accept so the wait below blocks until this accept's
+                    // callback signals. Only one accept is pending at a time.
+                    tcpClientConnected.Reset();
+                    _listener.BeginAcceptTcpClient(new AsyncCallback(DoAcceptTcpClientCAllback), _listener);
+                    tcpClientConnected.WaitOne();
+                }
+                catch (ThreadAbortException)
+                {
+                    //Handled
+                }
+                catch (ThreadInterruptedException)
+                {
+                    //Handled
+                }
+                catch
+                {
+                    //let the thread continue running
+                }
+            }
+        }
+
+        private void DoAcceptTcpClientCAllback(IAsyncResult ar)
+        {
+            TcpListener listener = (TcpListener)ar.AsyncState;
+
+            TcpClient client = listener.EndAcceptTcpClient(ar);
+
+            // Signalled as soon as the client is accepted, so the listener thread can queue the
+            // next accept while this connection is still being read.
+            tcpClientConnected.Set();
+
+            List<byte[]> bigbytelist = new List<byte[]>();
+
+            try
+            {
+
+                using (NetworkStream stream = client.GetStream())
+                {
+                    int numbytes;
+                    byte[] bytes = new byte[buffersize];
+
+                    // The loop ends as soon as nothing is buffered, so only bytes already received
+                    // at that moment reach the parser.
+                    while (stream.DataAvailable)
+                    {
+                        numbytes = stream.Read(bytes, 0, bytes.Length);
+
+                        // Only the first numbytes bytes of each read are kept, because the same
+                        // 1024-byte buffer is reused on every pass.
+                        bigbytelist.Add(bytes.GetRange(0, numbytes));
+                    }
+                }
+
+                _parser.Parse(bigbytelist.GenerateCommandFromList());
+            }
+            catch (Exception)
+            {
+                throw;            
+            }
+            finally
+            {
+                client.Close();
+            }
+
+
+
+            
+        }
+
+
+
+        public bool Start()
+        {
+            try
+            {
+                _listenerThread = new Thread(new ThreadStart(ListenerThread));
+                _listenerThread.Name = "HiQnetTcpListenerThread";
+                _listenerThread.IsBackground = true;
+                _listenerThread.Start();
+            }
+            catch
+            {
+                return false;
+            }
+            return true;
+        }
+
+        public void Stop()
+        {
+            if (_listenerThread != null)
+            {
+                // Gives the thread up to 100 ms to end on its own before aborting it.
+                if (!_listenerThread.Join(100))
+                {
+                    _listenerThread.Abort();
+                }
+
+                _listenerThread = null;
+            }
+        }
+    }
+}

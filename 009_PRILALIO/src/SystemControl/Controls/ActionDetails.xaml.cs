@@ -1,0 +1,38 @@
+using System.Windows;
+using System.Windows.Controls;
+using Telerik.Windows.Controls;
+
+namespace PRILALIO.SystemControl.Controls
+{
+    public partial class ActionDetails : UserControl
+    {
+        /// <summary>
+        /// No metadata, so Action defaults to null and setting it runs no callback.
+        /// </summary>
+        public static readonly DependencyProperty ActionProperty =
+            DependencyProperty.Register("Action", typeof(ScheduleAction), typeof(ActionDetails), null);
+
+        public ActionDetails()
+        {
+            //Setup the controls theme. 
+            StyleManager.ApplicationTheme = new SummerTheme();
+            InitializeComponent();
+            this.DataContext = this.Action;
+        }
+
+        /// <summary>
+        /// Bindings call SetValue directly, so logic added to this wrapper would be bypassed.
+        /// </summary>
+        public ScheduleAction Action
+        {
+            get
+            {
+                return (ScheduleAction) GetValue(ActionProperty);
+            }
+            set
+            {
+                SetValue(ActionProperty, value);
+            }
+        }
+    }
+}

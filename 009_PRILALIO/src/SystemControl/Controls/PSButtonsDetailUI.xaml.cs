@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using Utility;
+
+namespace PRILALIO.SystemControl.Controls
+{
+    public partial class PSButtonsDetailUI : UserControl
+    {
+
+        public PSButtonsDetailUI()
+        {                                  
+            InitializeComponent();
+        }
+
+    }
+}

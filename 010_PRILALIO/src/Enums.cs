@@ -1,0 +1,234 @@
+using System;
+using PRILALIO.Base;
+
+namespace PRILALIO
+{
+    /// <summary>
+    /// Holds no members; the enums below are declared at namespace level rather than inside this
+    /// class.
+    /// </summary>
+    [Serializable]
+    class Enums : PRILALIOBase
+    {
+    }
+
+    [Serializable]
+    public enum BuzzerAction
+    {
+        SoundBuzzer = 0,
+        TurnOffBuzzer = 1,
+        UnSilenceBuzzer = 2,
+        SilenceBuzzer = 3,
+        DoNothing = 4
+    }
+
+    /// <summary>
+    /// These numbers serve as command codes, so existing values must never be renumbered or reused.
+    /// </summary>
+    [Serializable]
+    public enum CommandTypes
+    {
+        GetPRILALIOFile = 0,
+        PublishPRILALIOFile = 1,
+        GetUsers = 2,
+        AddUser = 3,
+        DeleteUser = 4,
+        ModifyUser = 5,
+        Login = 6,
+        AddZone = 7,
+        AddPS = 8,
+        AddScheule = 9,
+        ModifyZone = 10,
+        ModifyPS = 11,
+        ModifySchedule = 12,
+        GetLogEntries = 13,
+        RaiseAlert = 14,
+        PurgeLogEntries = 15,
+        GetPSStatus = 16,
+        GetCT16SStatus = 17,
+        GetSystemStatus = 18,
+        AddAudioFile = 19,
+        DeleteAudioFile = 20,
+        GetAudioFiles = 21,
+        TurnDebuggingOn = 22,
+        TurnDebuggingOff = 23,
+        GetDebugState = 24,
+        GetAllVolumes = 25,
+        GetVolume = 26,
+        SetVolume = 27,
+        GetEQSetting = 28,
+        SetEQSetting = 29,
+        VerifyHiQNetDeviceIP = 30,
+        VerifyPagingStationIP = 31,
+        GetDevices = 32,
+        TestZone = 33,
+        GetBOBStatus = 34,
+        GetPagingStationStatus = 35,
+        GetAudioFileName = 36,
+        TestPagingStation = 37,
+        TestDSP = 38,
+        GetPCHeardAudioValue = 39,
+        GetOutputChannelStatus = 40,
+        IsServerLoaded = 41,
+        SetGain = 42,
+        FailOverRestore = 43,
+        AddDevice = 44,
+        RemoveDevice = 45,
+        UpdateDevice = 46,
+        GetDHCP = 47,
+        EnableDHCP = 48,
+        GetProductKey = 49,
+        SendLicenseFile = 50,
+        IsLicensed = 51
+    }
+
+    [Serializable]
+    public enum DeviceTypeEnum
+    {
+        Amplifier = 0,
+        DSP = 1,
+        CT16S = 2,
+        PagingStation = 3,
+        GPZ = 4,
+        Other = 5
+    }
+
+    [Serializable]
+    public enum EventTypes
+    {
+        Information = 0,
+        Debug = 1,
+        Warning = 2,
+        Error = 3
+    }
+
+    [Serializable]
+    public static class GPZDisplayAddresses
+    {
+        /// <summary>
+        /// Hex address strings shown on the GPZ display; their order does not match the numbering
+        /// of GPZDisplayState.
+        /// </summary>
+        public const string GeneralVoiceAlarm = "02000062";
+        public const string ManualVoicAlarm = "02000063";
+        public const string PowerSupplyFault = "02000064";
+        public const string GroundFault = "02000065";
+        public const string FuseFault = "02000066";
+        public const string ShortFault = "02000067";
+        public const string TransmissionPathFault = "02000068";
+        public const string LoudspeakerTransmissionPathFault = "02000069";
+        public const string AmplifierFailureFault = "0200006a";
+        public const string SystemSoftwareFault = "0200006b";
+        public const string SystemMemoryFault = "0200006c";
+        public const string DisableBuzzerMsg = "0200006d";
+        public const string ReinstateBuzzerMsg = "0200006e";
+        public const string ZoneDisabled = "0200006f";
+        public const string Quiescent = "02000070";
+        public const string MultipleStates = "02000071";
+        public const string FireAlarmTransmissionPathFault = "02000072";
+    }
+
+    /// <summary>
+    /// The order differs from GPZDisplayAddresses, so map between the two by name, never by numeric
+    /// value.
+    /// </summary>
+    [Serializable]
+    public enum GPZDisplayState
+    {
+        GeneralVoiceAlarm = 0,
+        ManualVoiceAlarm = 1,
+        PowerSupplyFault = 2,
+        GroundFault = 3,
+        FuseFault = 4,
+        ShortFault = 5,
+        TransmissionPathFault = 6,
+        FireAlarmTransmissionPathFault = 7,
+        AmplifierFailureFault = 8,
+        SystemSoftwareFault = 9,
+        SystemMemoryFault = 10,
+        ZoneDisabled = 11,
+        Quiescent = 12,
+        MultipleStates = 13,
+        ReinstateBuzzerMsg = 14,
+        DisableBuzzerMsg = 15
+    }
+
+    /// <summary>
+    /// Its numbering follows its own order and is not tied to the library's DataTypeEnum used by
+    /// the meter handler.
+    /// </summary>
+    public enum HiQDataTypeEnum
+    {
+        BYTE = 0,
+        UBYTE = 1,
+        WORD = 2,
+        UWORD = 3,
+        LONG = 4,
+        ULONG = 5,
+        FLOAT32 = 6,
+        Float64 = 7,
+        BLOCK = 8,
+        STRING = 9,
+        LONG64 = 10,
+        ULONG64 = 11
+    }
+
+    public enum LightState
+    {
+        Red = 0,
+        Green = 1,
+        Amber = 2,
+        Off = 3
+    }
+
+    [Serializable]
+    public enum PSFunctions
+    {
+        Disabled = 0,
+        PTT = 1,
+        Zone = 2,
+        EmergencyMessage = 3,
+        EmergencyReset = 4,
+        MessagePlayback = 5,
+        ExecSchedule = 6,
+        BGSource = 7,
+        BGEnd = 8,
+        ControlOutput = 9,
+        VolumeUp = 10,
+        VolumeDown = 11,
+        VolumeReset = 12
+    }
+
+    [Serializable]
+    public enum ResponseTypes
+    {
+        Okay = 0,
+        Error = 1,
+        Exists = 2,
+        AlreadyExists = 3,
+        DoesNotExist = 4,
+        NotFound = 5,
+        Unknown = 6
+    }
+
+    [Serializable]
+    public enum ScheduleActionTypes
+    {
+        Playback = 0,
+        Input = 1,
+        Volume = 2,
+        ControlOutput = 3,
+        EndBGInput = 4,
+        EMReset = 5,
+        SystemEMMode = 6,
+        NotifyGPZ = 7
+    }
+
+    [Serializable]
+    public enum SecurityLevels
+    {
+        Admin = 0,
+        Installer = 1,
+        Operator = 2
+    }
+}
