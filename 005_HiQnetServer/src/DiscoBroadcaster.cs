@@ -25,6 +25,15 @@ namespace HiQnetServer
         private Thread _broadcastDiscoThread;
 
         private Timer _broadcastDiscoTimer;
+
+        /// <summary>
+        /// Where the query Disco goes: the app setting HiQnetBroadcastAddress, else the broadcast
+        /// address.
+        /// </summary>
+        public static string BroadcastAddress
+        {
+            get { return System.Configuration.ConfigurationManager.AppSettings["HiQnetBroadcastAddress"] ?? "255.255.255.255"; }
+        }
         
         public DiscoBroadcaster(HiQNetDevice server)
         {
@@ -38,7 +47,7 @@ namespace HiQnetServer
         {
             try
             {
-                SendDiscoInfo("255.255.255.255", true, "FFFF");
+                SendDiscoInfo(BroadcastAddress, true, "FFFF");
             }
             catch
             {

@@ -59,7 +59,7 @@ namespace HiQnetServer
                     }
                     else
                     {
-                        this._logger.Log(LogLevel.Verobse, "Message ID was null in EventBus");
+                        this._logger.Log(LogLevel.Debug, "Message ID was null in EventBus");
                     }
                     if (_handlers != null)
                     {
@@ -82,13 +82,13 @@ namespace HiQnetServer
                                 }
                                 else
                                 {
-                                    this._logger.Log(LogLevel.Verobse, string.Format("Handler was null for message type {0}", mtype));
+                                    this._logger.Log(LogLevel.Debug, string.Format("Handler was null for message type {0}", mtype));
                                 }
                             }
                             catch (Exception ex)
                             {
 
-                                this._logger.Log(LogLevel.Verobse, messageHandler.Type.ToString());
+                                this._logger.Log(LogLevel.Debug, messageHandler.Type.ToString());
                                 this._logger.Log(ex, messageHandler.Type.ToString());
                             }
 
@@ -96,12 +96,12 @@ namespace HiQnetServer
                     }
                     else
                     {
-                        this._logger.Log(LogLevel.Verobse, "Handlers was null");
+                        this._logger.Log(LogLevel.Debug, "Handlers was null");
                     }
                 }
                 else
                 {
-                    this._logger.Log(LogLevel.Verobse, "Received a HiQnetMessage message that is currently unsupported");
+                    this._logger.Log(LogLevel.Debug, "Received a HiQnetMessage message that is currently unsupported");
                 }
 
 

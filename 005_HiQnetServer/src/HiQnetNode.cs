@@ -7,10 +7,8 @@ using EvdeRex.HiQNet.DSPObjects;
 using EvdeRex.HiQNet.Core;
 using EvdeRex.HiQNet.Core.Payloads;
 using System.Net.NetworkInformation;
-using HiQnetServer.Encryption;
 using HiQnetServer.Handlers;
 using HiQnetServer.Interfaces;
-using EvdeRex.HiQNet.MultiSourceLogic.DSPObjects;
 using HiQnetServer.Exceptions;
 using HiQnetServer.Events;
 
@@ -302,7 +300,7 @@ namespace HiQnetServer
         {
             //http://stackoverflow.com/questions/570098/in-c-how-to-check-if-a-tcp-port-is-available
 
-            bool inUse = IPGlobalProperties.GetIPGlobalProperties().GetActiveUdpListeners().Where(p => p.Port == port).Count() == 1;
+            bool inUse = IPGlobalProperties.GetIPGlobalProperties().GetActiveUdpListeners().Any(p => p.Port == port);
             return inUse;
         }
 

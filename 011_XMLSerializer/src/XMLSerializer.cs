@@ -24,8 +24,8 @@ namespace XMLSerializer
         }
 
         /// <summary>
-        /// Set to true before each validation and cleared only inside HandlesXMLDocValidation when
-        /// it sees an error.
+        /// Set to true before each validation and cleared when validation sees an error, whichever
+        /// handler reports it.
         /// </summary>
         private bool IsDocumentValid { get; set; }
 
@@ -186,10 +186,10 @@ namespace XMLSerializer
             switch (e.Severity)
             {
                 case XmlSeverityType.Error:
-                    _logger.Log("XML schema validation error - " + e.Message, LogLevel.Error);
+                    _logger.Log(LogLevel.Error, "XML schema validation error - " + e.Message);
                     break;
                 case XmlSeverityType.Warning:
-                    _logger.Log("XML schema validation warning - " + e.Message, LogLevel.Error);
+                    _logger.Log(LogLevel.Error, "XML schema validation warning - " + e.Message);
                     break;
             }
         }
@@ -205,10 +205,10 @@ namespace XMLSerializer
                     // Only errors mark the document invalid. Warnings are logged but still allow
                     // the document to pass.
                     IsDocumentValid = false;
-                    _logger.Log("XML document validation error - " + e.Message, LogLevel.Error);
+                    _logger.Log(LogLevel.Error, "XML document validation error - " + e.Message);
                     break;
                 case XmlSeverityType.Warning:
-                    _logger.Log("XML document validation warning - " + e.Message, LogLevel.Error);
+                    _logger.Log(LogLevel.Error, "XML document validation warning - " + e.Message);
                     break;
             }
         }
@@ -227,7 +227,12 @@ namespace XMLSerializer
             // Reset so that a failure on an earlier document does not carry over to this one.
             this.IsDocumentValid = true;
             if (_handlesXMLDocValidation != null)
-                doc.Validate(_handlesXMLDocValidation);
+                doc.Validate((o, e) =>
+                {
+                    if (e.Severity == XmlSeverityType.Error)
+                        IsDocumentValid = false;
+                    _handlesXMLDocValidation(o, e);
+                });
             else
                 doc.Validate(HandlesXMLDocValidation);
 

@@ -55,7 +55,7 @@ namespace EvdeRex.HiQNet.Core
                     {
                         int length = 0;
                         Value = new BLOCK(data, ref length);
-                        return (length + 1);
+                        return length;
                     }
                 case DataTypeEnum.BYTE:
                     {
@@ -71,7 +71,7 @@ namespace EvdeRex.HiQNet.Core
                     {
                         int length = 0;
                         Value = new STRING(data, ref length);
-                        return (length + 1); // String may include a null byte at the end
+                        return length; // the end index: the 2-byte length and the string, null bytes included
                     }
                 case DataTypeEnum.UBYTE:
                     {

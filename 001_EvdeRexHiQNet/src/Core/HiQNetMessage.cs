@@ -63,7 +63,7 @@ namespace EvdeRex.HiQNet.Core
         #region Properties (8) 
         public UBYTE HeaderLength
         {
-            get { return _headerLength; }
+            get { return SessionId != null ? new UBYTE((byte)(_headerLength.Value + 2)) : _headerLength; }
         }
 
         public UBYTE Version { get; set; }
@@ -106,17 +106,17 @@ namespace EvdeRex.HiQNet.Core
         #region SerializingMethods
 
         /// <summary>
-        /// Overwrites Version with 2 and SequenceNumber with 1 on every call. All header properties
-        /// and Payload must be set first.
+        /// Overwrites Version with 2 on every call; an unset SequenceNumber becomes 1. All other
+        /// header properties and Payload must be set first.
         /// </summary>
         public byte[] GetBytes()
         {
             Version = new UBYTE(0x2);
-            SequenceNumber = new UWORD(0x1);
+            if (SequenceNumber == null)
+                SequenceNumber = new UWORD(0x1);
             byte[] tempPayload = Payload.GetBytes();
-            // The length counts the 25-byte header plus the payload, but not the optional 2-byte
-            // session ID.
-            _messageLength = new ULONG((uint)(tempPayload.Length + 25));
+            // The length counts the header (25 bytes, 27 with a session ID) plus the payload.
+            _messageLength = new ULONG((uint)(tempPayload.Length + HeaderLength.Value));
 
             List<byte[]> commandParts = new List<byte[]>();
 

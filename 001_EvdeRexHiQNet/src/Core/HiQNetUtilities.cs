@@ -109,8 +109,12 @@ namespace EvdeRex.HiQNet.Core
                         CalculateChecksum(x);
 
                         // The start and end markers are not part of the bytes handed to Parse, and
-                        // escapes are already undone.
-                        messages.Add(HiQNetDICommand.Parse(x.ToArray()));
+                        // escapes are already undone. Frames Parse does not know are skipped.
+                        var command = HiQNetDICommand.Parse(x.ToArray());
+                        if (command != null)
+                        {
+                            messages.Add(command);
+                        }
                         x = null;
 
                         continue;

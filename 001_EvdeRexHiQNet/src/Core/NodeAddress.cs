@@ -40,7 +40,7 @@ namespace EvdeRex.HiQNet.Core
 
         public override string ToString()
         {
-            return HiQNetUtilities.ByteListToHexString(this._byteList, this._byteList.Count);
+            return HiQNetUtilities.ByteListToHexString(this._byteList, this._byteList.Count, false);
         }
 
         /// <summary>

@@ -72,15 +72,15 @@ namespace EvdeRex.HiQNet.Core
         /// <returns>Returns the length used</returns>
         public int ExtractData(byte[] data)
         {
-            // Returns the number of value bytes consumed. BLOCK and STRING add 1 to the length
-            // their constructor reports. Fixed types use 1 or 4 bytes. Any other type throws.
+            // Returns the number of value bytes consumed. BLOCK and STRING use the end index their
+            // constructor reports. Fixed types use 1 or 4 bytes. Any other type throws.
             switch(Type)
             {
                 case DataTypeEnum.BLOCK:
                     {
                         int length = 0;
                         Value = new BLOCK(data, ref length);
-                        return (length + 1);
+                        return length;
                     }
                 case DataTypeEnum.BYTE:
                     {
@@ -96,7 +96,7 @@ namespace EvdeRex.HiQNet.Core
                     {
                         int length = 0;
                         Value = new STRING(data, ref length);
-                        return (length + 1); // String may include a null byte at the end
+                        return length; // the end index: the 2-byte length and the string, null bytes included
                     }
                 case DataTypeEnum.UBYTE:
                     {

@@ -11,6 +11,8 @@ namespace EvdeRex.HiQNet.Enums
 	    /// Backed by ushort, so each code fits in two bytes.
 	    /// </summary>
 	    Unidentified			    = 0x0000,
+	    None					    = Unidentified,
+	    Unknown					    = Unidentified,
         BSSAudioLondonArchitect     = 0x0004,
         BSSAudioBLU80               = 0x0005,
         BSSBLU800                   = 0x007C,

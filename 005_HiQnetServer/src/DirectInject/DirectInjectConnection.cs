@@ -55,7 +55,7 @@ namespace HiQnetServer.DirectInject
             {
                 // One read buffer may hold several Direct Inject commands; all of them are split
                 // out and handled in order.
-                var commands = HiQnetUtilities.SplitMessages(data, data.Length);
+                var commands = HiQNetUtilities.SplitMessages(data, data.Length);
 
                 foreach (var command in commands)
                 {

@@ -2,7 +2,6 @@ using System;
 using EvdeRex.HiQNet.Core.DataTypes;
 using EvdeRex.HiQNet.Core;
 using EvdeRex.HiQNet.Core.Payloads;
-using EvdeRex.HiQNet.MultiSourceLogic.DSPObjects;
 using HiQNet.DirectInject;
 
 namespace HiQnetServer.DirectInject

@@ -4,6 +4,7 @@ using EvdeRex.Core.Interfaces;
 using System.Threading;
 using EvdeRex.Core;
 using HiQnetServer.Events;
+using EvdeRex.HiQNet.Core;
 
 
 namespace HiQnetServer.Routing
@@ -138,9 +139,8 @@ namespace HiQnetServer.Routing
                     {
                         if (ProcessingAction != null)
                         {
-                            // The whole buffer is passed, not just bytesReceived bytes, so the
-                            // handler may see stale trailing bytes from an earlier read.
-                            ProcessingAction(readstate.Buffer);
+                            // Only the bytes this read received are passed on.
+                            ProcessingAction(readstate.Buffer.GetRange(0, bytesReceived));
                         }
                     }
                 }

@@ -437,11 +437,11 @@ namespace HiQnetServer.Routing
                 var nameAtt = att.Attributes.Where(at => at.AttributeId.Value == 1).FirstOrDefault();
                 if (nameAtt != null)
                 {
-                    if (nameAtt.DataType == DataTypeEnum.Block)
+                    if (nameAtt.DataType == DataTypeEnum.BLOCK)
                     {
                         name = nameAtt.GetValue<BLOCK>().AsciiValue;
                     }
-                    else if (nameAtt.DataType == DataTypeEnum.String)
+                    else if (nameAtt.DataType == DataTypeEnum.STRING)
                     {
                         name = nameAtt.GetValue<STRING>().AsciiValue;
                     }

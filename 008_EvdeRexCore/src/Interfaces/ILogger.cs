@@ -10,14 +10,15 @@ namespace EvdeRex.Core.Interfaces
     }
 
     /// <summary>
-    /// Declared in ascending severity, so DEBUG is 0 and FATAL is 4.
+    /// Declared in ascending severity, so Debug is 0 and Fatal is 4.
     /// </summary>
     public enum LogLevel
     {
-        DEBUG,
-        INFO,
-        WARNING,
-        ERROR,
-        FATAL
+        Debug,
+        Info,
+        Warning,
+        Error,
+        Fatal,
+        Information = Info
     }
 }

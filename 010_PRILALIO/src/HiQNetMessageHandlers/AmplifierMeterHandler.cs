@@ -99,7 +99,7 @@ namespace PRILALIO.HiQNetMessageHandlers
         /// <summary>
         /// Gets the type of message handled in this handler.
         /// </summary>
-        public MessageType Type { get { return MessageType.AM_MS_MULTI_OBJECT_VALUE_SET; } }
+        public MessageType Type { get { return MessageType.MultiParamSet; } }
 
         public bool HeardAudio
         {
@@ -241,22 +241,22 @@ namespace PRILALIO.HiQNetMessageHandlers
                 // above int.MaxValue wraps to a negative number when cast.
                 switch (t)
                 {
-                    case DataTypeEnum.Word:
+                    case DataTypeEnum.WORD:
                         WORD word = sv.Value as WORD;
                         return word.Value;
-                    case DataTypeEnum.Uword:
+                    case DataTypeEnum.UWORD:
                         UWORD uword = sv.Value as UWORD;
                         return uword.Value;
-                    case DataTypeEnum.Ubyte:
+                    case DataTypeEnum.UBYTE:
                         UBYTE ubyte = sv.Value as UBYTE;
                         return ubyte.Value;
-                    case DataTypeEnum.Ulong:
+                    case DataTypeEnum.ULONG:
                         ULONG ulongValue = sv.Value as ULONG;
                         return (int)ulongValue.Value;
-                    case DataTypeEnum.Long:
+                    case DataTypeEnum.LONG:
                         LONG ll = sv.Value as LONG;
                         return ll.Value;
-                    case DataTypeEnum.Byte:
+                    case DataTypeEnum.BYTE:
                         BYTE bbb = sv.Value as BYTE;
                         return bbb.Value;
                     default:

@@ -85,7 +85,7 @@ namespace PRILALIO.HiQNetMessageHandlers
         /// </summary>
         public EvdeRex.HiQNet.Enums.MessageType Type
         {
-            get { return MessageType.LogInfo; }
+            get { return MessageType.RequestEventLogInfo; }
         }
 
         /// <summary>

@@ -21,9 +21,8 @@ namespace EvdeRex.HiQNet.Core.Payloads
             _data = data;
             this.SVsToGet = new List<UWORD>();
             UWORD length = new UWORD(data.GetRange(0, 2));
-            // The <= test allows count+1 entries, but the i < data.Length test stops at the end of
-            // the data.
-            for (int i = 2; i <= (length.Value * 2) + 2 && i < data.Length; i += 2)
+            // Reads count entries at most; the i < data.Length test stops at the end of the data.
+            for (int i = 2; i < (length.Value * 2) + 2 && i < data.Length; i += 2)
             {
                 UWORD sv = new UWORD(data.GetRange(i, 2));
                 this.SVsToGet.Add(sv);

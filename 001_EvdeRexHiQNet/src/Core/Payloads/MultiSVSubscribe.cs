@@ -26,9 +26,8 @@ namespace EvdeRex.HiQNet.Core.Payloads
 
             UWORD count = new UWORD(data.GetRange(0, 2));
 
-            // The loop condition uses <=, so it can read one entry beyond count when the data
-            // holds more. For example, a count of 1 with 34 bytes yields 2 entries.
-            for (int i = 2; i <= count.Value*16 + 2 && i + 16 <= data.Length; i = i + 16)
+            // Reads count entries at most, and no more than the data holds.
+            for (int i = 2; i < count.Value*16 + 2 && i + 16 <= data.Length; i = i + 16)
             {
                 SubscriptionInformation subToAdd = new SubscriptionInformation(data.GetRange(i, 16));
                 Subscriptions.Add(subToAdd);

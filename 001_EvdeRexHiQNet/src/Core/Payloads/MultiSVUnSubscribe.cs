@@ -29,7 +29,7 @@ namespace EvdeRex.HiQNet.Core.Payloads
             SubscriberAddress = new HiQNetAddress(data.GetRange(0, 6));
 
             UWORD subscriptionsCount = new UWORD(data.GetRange(6, 2));
-            for (int index = 8; index <= (subscriptionsCount.Value * 4) + 8 && index < data.Length; index += 4)
+            for (int index = 8; index < (subscriptionsCount.Value * 4) + 8 && index < data.Length; index += 4)
             {
                 UnsubscribeInformation unsubInfo = new UnsubscribeInformation(data.GetRange(index, 4));
                 Subscriptions.Add(unsubInfo);

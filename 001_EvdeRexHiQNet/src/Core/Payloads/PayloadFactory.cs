@@ -19,6 +19,10 @@ namespace EvdeRex.HiQNet.Core.Payloads
                     return new DiscoInfo(data);
                 case 6:
                     return new SetAddress(data);
+                case 7:
+                    return new Goodbye(data);
+                case 8:
+                    return new Hello(data);
                 // 256 is 0x0100, which matches the ID MultiSVSet serializes.
                 case 256: //MultiSVSet Value as UInt16
                     return new MultiSVSet(data);

@@ -13,7 +13,13 @@ namespace HiQNet.DirectInject
         SetStateVariablePercent         = 0x8D,
         SubscribeToStateVariablePercent = 0x8E,
         UnsubscribeToSateVariablePercent = 0x8F,
-        BumpStateVariablePercent        = 0x90
+        BumpStateVariablePercent        = 0x90,
+
+        // Names the connections use for the codes above.
+        Reply                           = SetStateVariable,
+        StateVariableChange             = SetStateVariable,
+        Subscribe                       = SubscribeToStateVariable,
+        Unsubscribe                     = UnsubscribeToSateVariable
         
     }
 }

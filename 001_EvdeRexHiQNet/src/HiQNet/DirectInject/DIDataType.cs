@@ -11,6 +11,9 @@ namespace HiQNet.DirectInject
         Gain = 3,
         Delay = 4,
         Frequency = 5,
-        Logarithmic = 6
+        Logarithmic = 6,
+        // Subscription requests and text data: like every type but Discrete, sent as given.
+        Subscribe = 7,
+        UTF8 = 8
     }
 }
