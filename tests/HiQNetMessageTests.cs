@@ -5,7 +5,7 @@ using EvdeRex.HiQNet.Core.Payloads;
 using HiQNet.DirectInject;
 using Xunit;
 
-namespace PRILALIO.Tests
+namespace Tests
 {
     public class HiQNetMessageTests
     {

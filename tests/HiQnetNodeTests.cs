@@ -9,7 +9,7 @@ using HiQnetServer;
 using HiQnetServer.Routing;
 using Xunit;
 
-namespace PRILALIO.Tests
+namespace Tests
 {
     public class HiQnetNodeTests
     {

@@ -4,7 +4,7 @@ using EvdeRex.Core;
 using EvdeRex.Cryptography.Public;
 using Xunit;
 
-namespace PRILALIO.Tests
+namespace Tests
 {
     public class Item
     {

@@ -815,7 +815,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     Command command = new Command();
-                                    command.TheCommand = CommandTypes.GetDeviceName;
+                                    command.TheCommand = CommandTypes.GetAudioFileName;
                                     command.Data = FileID;
 
                                     BinaryFormatter bformat = new BinaryFormatter();

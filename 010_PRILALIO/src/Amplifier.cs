@@ -2,7 +2,6 @@ using System;
 using PRILALIO.Base;
 using PRILALIO.Interfaces;
 using System.Collections.ObjectModel;
-using System.Windows.Controls;
 using System.Net;
 using HiQNet;
 

@@ -1,6 +1,5 @@
 namespace PRILALIO
 {
-    using PRILALIO.Actions;
     using PRILALIO.Base;
     using PRILALIO.Interfaces;
     using System;
@@ -280,7 +279,7 @@ namespace PRILALIO
             set
             {
                 // The incoming value is never stored; the setter always recomputes the field from
-                // the zone list, so after it runs the field holds the ID of the last selected
+                // the zone list, so after it runs the field holds the ZoneID of the last selected
                 // zone, or Guid.Empty when none is selected.
                 _SelectedZone = Guid.Empty;
                 // Because the field was just reset to Guid.Empty, this test passes for any
@@ -292,12 +291,12 @@ namespace PRILALIO
                     {
                         if (zone.IsSelected)
                         {
-                            _SelectedZone = zone.ID;
+                            _SelectedZone = zone.ZoneID;
                         }
                     }
                     // No IsDirty change is made here, so assigning SelectedZone never marks the
                     // activation as having unsaved changes.
-                    OnPropertyChanged("MyProperty");
+                    OnPropertyChanged("SelectedZone");
                 }
             }
         }

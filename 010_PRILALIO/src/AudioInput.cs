@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using PRILALIO.Base;
-using Evderex.HiQNet;
 
 namespace PRILALIO
 {

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using PRILALIO.Base;
 using PRILALIO.Interfaces;
 using System.Collections.ObjectModel;
-using Evderex.HiQNet;
 using EvdeRex.Core;
 using HiQnetServer;
 

@@ -1,7 +1,5 @@
 namespace PRILALIO
 {
-    using BrideVo;
-    using PRILALIO.Xml;
 
     using System;
 

@@ -1,8 +1,6 @@
 namespace PRILALIO
 {
     using System;
-    using BrideVo;
-    using PRILALIO.Xml;
 
     /// <summary>
     /// The reply to a Command. It echoes the command type along with the result, its data and the

@@ -4,9 +4,7 @@ using System.Text;
 using System.Timers;
 using System.Windows;
 using EvdeRex.HiQNet;
-using EvdeRex.HiQNet.Utils;
 using EvdeRex.HiQNet.Core;
-using HiQServiceLite;
 
 namespace PRILALIO
 {

@@ -79,7 +79,26 @@ namespace PRILALIO
         EnableDHCP = 48,
         GetProductKey = 49,
         SendLicenseFile = 50,
-        IsLicensed = 51
+        IsLicensed = 51,
+
+        // Names the socket client uses for the codes above.
+        TurnDebugOn = TurnDebuggingOn,
+        TurnDebugOff = TurnDebuggingOff,
+        PurgeLogs = PurgeLogEntries,
+        GetAllDeviceVolumes = GetAllVolumes,
+        GetDeviceVolume = GetVolume,
+        SetDeviceVolume = SetVolume,
+        SetEQSettings = SetEQSetting,
+        VerifyDSPIP = VerifyHiQNetDeviceIP,
+        VerifyPSIP = VerifyPagingStationIP,
+        GetPCHeardAudioStatus = GetPCHeardAudioValue,
+        TestPS = TestPagingStation,
+        ServerLoaded = IsServerLoaded,
+        SetDeviceGain = SetGain,
+        GetIsDHCPEnabled = GetDHCP,
+        SendLicenseString = SendLicenseFile,
+        Licensed = IsLicensed,
+        DeleteAudioFiles = DeleteAudioFile
     }
 
     [Serializable]
@@ -208,7 +227,8 @@ namespace PRILALIO
         AlreadyExists = 3,
         DoesNotExist = 4,
         NotFound = 5,
-        Unknown = 6
+        Unknown = 6,
+        Ok = Okay
     }
 
     [Serializable]

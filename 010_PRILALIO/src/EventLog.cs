@@ -194,8 +194,8 @@ namespace PRILALIO
                         (logevent.EventType == EventTypes.Warning && LogWarning) ||
                         (logevent.EventType == EventTypes.Error && LogError) )
                     {
-                        //see if we're above the max events. Remove the oldest item if we are.
-                        if (this.Events.Count > MaxEvents)
+                        //see if we're at the max events. Remove the oldest item if we are.
+                        if (this.Events.Count >= MaxEvents)
                         {
                             // Removes the oldest event first, so the log drops from the front and
                             // keeps the newest entries.

@@ -5,7 +5,6 @@ namespace PRILALIO
     using System.Collections.Generic;
     using System.Threading;
     using PRILALIO.Base;
-    using PRILALIO.Xml;
     using PRILALIO.Events;
     #endregion
 

@@ -83,9 +83,7 @@ namespace PRILALIO
                 if (value != _VoiceAlarmSilenced)
                 {
                     _VoiceAlarmSilenced = value;
-                    // The notified name differs from the property name, so bindings to
-                    // "VoiceAlarmSilenced" get no change notice from this setter.
-                    this.OnPropertyChanged("ZoneAlarmSilenced");
+                    this.OnPropertyChanged("VoiceAlarmSilenced");
 
                     // Silencing only has an effect while the alarm LED is on. With the LED off,
                     // the flag is stored and no schedule is started.

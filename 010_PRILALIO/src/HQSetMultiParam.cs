@@ -1,8 +1,6 @@
 using System;
 using System.Net.Sockets;
-using Com.Harman.HiQnet;
 using System.Globalization;
-using ComCore.Services;
 
 namespace PRILALIO
 {

@@ -6,6 +6,7 @@ namespace PRILALIO
     /// <summary>
     /// Heard-audio result for one numbered output. Null means the output has not been tested yet.
     /// </summary>
+    [Serializable]
     public class HeardAudioValue : PRILALIOBase
     {
         public HeardAudioValue()

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using PRILALIO.Base;
-using PRILALIOObject;
-using SystemInterface;
-using SystemInterface.Enums;
+using static PRILALIO.PRILALIOObject;
 
 
 namespace PRILALIO
@@ -83,10 +81,9 @@ namespace PRILALIO
             {
                 if (value != _Name)
                 {
-                    // This writes the backing field directly, so neither IsDirty nor Name raises a
-                    // change notification here.
-                    _IsDirty = true;
                     _Name = value;
+                    IsDirty = true;
+                    OnPropertyChanged("Name");
                 }
             }
         }

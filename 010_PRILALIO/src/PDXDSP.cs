@@ -3,7 +3,6 @@ using System.Linq;
 using PRILALIO.Base;
 using PRILALIO.Interfaces;
 using System.Collections.ObjectModel;
-using System.Windows.Controls;
 using System.Net;
 
 namespace PRILALIO

@@ -8,7 +8,6 @@ using System.Text;
 using PRILALIO.Base;
 using PRILALIO.Interfaces;
 using System.Collections.Concurrent;
-using System.Windows.Controls;
 
 namespace PRILALIO
 {

@@ -2,11 +2,10 @@ namespace PRILALIO
 {
     using System;
     using System.Text;
-    using PRILALIO.Xml;
     using PRILALIO.Base;
     using PRILALIO.Events;
     using System.Collections.ObjectModel;
-    using BrideVo;
+    using static PRILALIO.PRILALIOObject;
 
     /// <summary>
     /// Holds one zone's test results for binding. Setters raise change notifications only when the

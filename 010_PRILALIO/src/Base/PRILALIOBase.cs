@@ -65,7 +65,9 @@ namespace PRILALIO.Base
 
             foreach (PropertyInfo p in pi)
             {
-                if (p.GetValue(this, null) != null)
+                // A property that returns the object itself (Schedule.Values) is left out, or it
+                // would be written without end.
+                if (p.GetValue(this, null) != null && p.GetValue(this, null) != (object)this)
                 {
                     switch (p.GetValue(this, null).GetType().ToString())
                     {
@@ -147,11 +149,11 @@ namespace PRILALIO.Base
                             ScheduleAction sa = (ScheduleAction)p.GetValue(this, null);
                             sb.Append(sa.getXMLString());
                             break;
-                        case "PRILALIO.Sever":
+                        case "PRILALIO.Server":
                             Server sv = (Server)p.GetValue(this, null);
                             sb.Append(sv.getXMLString());
                             break;
-                        case "PRILALIO.Zone.OutputInfo":
+                        case "PRILALIO.PRILALIOObject+OutputInfo":
                             PRILALIOObject.OutputInfo oi = (PRILALIOObject.OutputInfo)p.GetValue(this, null);
                             sb.Append(oi.getXMLString());
                             break;
@@ -316,7 +318,7 @@ namespace PRILALIO.Base
                             }
                             sb.Append(String.Format("</{0}>", p.Name));
                             break;
-                        case "System.Collections.ObjectModel.ObservableCollection`1[PRILALIO.Zone+OutputInfo]":
+                        case "System.Collections.ObjectModel.ObservableCollection`1[PRILALIO.PRILALIOObject+OutputInfo]":
                             sb.Append(string.Format("<{0}>", p.Name));
                             PRILALIOObject.OutputInfo[] ois = ((ObservableCollection<PRILALIOObject.OutputInfo>)p.GetValue(this, null)).ToArray();
                             for (int i = 0; i < ois.Length; i++)

@@ -204,6 +204,7 @@ namespace PRILALIO.Events
         }
     }
 
+    [Serializable]
     public class PowerSupplyChangedEventArgs : EquatableEventArgs
     {
         public int GPZIndex { get; set; }

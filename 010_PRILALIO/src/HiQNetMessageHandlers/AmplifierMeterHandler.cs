@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Threading;
 using EvdeRex.HiQNet.Core;
-using EvdeRex.HiQNet.Core.Common;
 using EvdeRex.HiQNet.Core.Payloads;
 using EvdeRex.HiQNet.Core.DataTypes;
 using System.Timers;
@@ -32,7 +31,7 @@ namespace PRILALIO.HiQNetMessageHandlers
         /// <summary>
         /// Concurrent queue of incoming messages to be processed.
         /// </summary>
-        private ConcurrentQueue<HiQNetMessage> _messageQueue;
+        private ConcurrentQueue<EvdeRex.HiQNet.Core.HiQNetMessage> _messageQueue;
 
         /// <summary>
         /// IP address of the amplifier.
@@ -71,7 +70,7 @@ namespace PRILALIO.HiQNetMessageHandlers
             this._subcriberId = subscriberId;
 
             // Create the message queue.
-            this._messageQueue = new ConcurrentQueue<HiQNetMessage>();
+            this._messageQueue = new ConcurrentQueue<EvdeRex.HiQNet.Core.HiQNetMessage>();
 
             // One-minute evaluation window. A loss or return is reported at the first tick after
             // it happens, up to about a minute later.
@@ -176,7 +175,7 @@ namespace PRILALIO.HiQNetMessageHandlers
                 try
                 {
                     // Check if there is a packet waiting to be handled.
-                    HiQNetMessage msg;
+                    EvdeRex.HiQNet.Core.HiQNetMessage msg;
                     if (this._messageQueue.TryDequeue(out msg) == true)
                     {
                         // Make sure we have a MultiObjectSVSet payload
