@@ -577,7 +577,7 @@ namespace PRILALIO
         /// <summary>
         /// Zeroing each count first makes the following RemoveDisplayState calls clear the state no
         /// matter how many reports were outstanding. For example, a count of 3 becomes -1, which is
-        /// clamped to 0 and removed. Fuse faults are zeroed here but not removed from the list.
+        /// clamped to 0 and removed.
         /// </summary>
         internal void ResetAllFaultsExceptDisabledAndSoftwareFault()
         {
@@ -592,6 +592,7 @@ namespace PRILALIO
 
             RemoveDisplayState(GPZDisplayState.PowerSupplyFault);
             RemoveDisplayState(GPZDisplayState.GroundFault);
+            RemoveDisplayState(GPZDisplayState.FuseFault);
             RemoveDisplayState(GPZDisplayState.ShortFault);
             RemoveDisplayState(GPZDisplayState.TransmissionPathFault);
             RemoveDisplayState(GPZDisplayState.FireAlarmTransmissionPathFault);

@@ -1837,7 +1837,7 @@ namespace PRILALIO
             {
                 try
                 {
-                    SendDiscoInfo("255.255.255.255", __DISCOINFO, "FFFF");
+                    SendDiscoInfo(HiQnetServer.DiscoBroadcaster.BroadcastAddress, __DISCOINFO, "FFFF");
 
                     Thread.Sleep(30 * 1000);
                 }
