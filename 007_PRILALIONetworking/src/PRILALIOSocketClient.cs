@@ -853,7 +853,7 @@ namespace PRILALIO.Networking
                         }
                         catch (Exception exceptionLog)
                         {
-                            lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "GetAudioFiles"); }
+                            lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "GetAudioFileName"); }
                             return null;
                         }
                     }
@@ -1030,7 +1030,7 @@ namespace PRILALIO.Networking
                 }
                 catch (Exception exceptionLog)
                 {
-                    lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "DeleteAudioFiles"); }
+                    lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "AddAudioFile"); }
                     return false;
                 }
         }
@@ -1364,14 +1364,14 @@ namespace PRILALIO.Networking
                         }
                         catch (Exception exceptionLog)
                         {
-                            lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "GetDebugState"); }
+                            lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "PurgeLogEntries"); }
                             return null;
                         }
                     }
                 }
                 catch (Exception exceptionLog)
                 {
-                    lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "GetDebugState"); }
+                    lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "PurgeLogEntries"); }
                     return false;
                 }
         }
@@ -1953,14 +1953,14 @@ namespace PRILALIO.Networking
                     catch (Exception exceptionLog)
                     {
                         // Connection did not succeed; Maybe server was busy.                        
-                        lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "VerifyPagingStationIP"); }
+                        lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "TestZone"); }
                         return false;
                     }
                 }
             }
             catch (Exception exceptionLog)
             {
-                lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "VerifyPagingStationIP"); }
+                lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "TestZone"); }
                 return false;
             }
         }
@@ -2040,14 +2040,14 @@ namespace PRILALIO.Networking
                     catch (Exception exceptionLog)
                     {
                         // Connection did not succeed; Maybe server was busy.                        
-                        lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "VerifyPagingStationIP"); }
+                        lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "GetPCHeardAudioValue"); }
                         return false;
                     }
                 }
             }
             catch (Exception exceptionLog)
             {
-                lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "VerifyPagingStationIP"); }
+                lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "GetPCHeardAudioValue"); }
                 return false;
             }
         }
@@ -3201,14 +3201,14 @@ namespace PRILALIO.Networking
                     }
                     catch (Exception exceptionLog)
                     {
-                        lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "EnableDHCP"); }
+                        lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "GetIsDHCPEnabled"); }
                         return false;
                     }
                 }
             }
             catch (Exception exceptionLog)
             {
-                lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "EnableDHCP"); }
+                lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "GetIsDHCPEnabled"); }
                 return false;
             }
         }
@@ -3463,7 +3463,7 @@ namespace PRILALIO.Networking
             }
             catch (Exception exceptionLog)
             {
-                lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "TestPS"); }
+                lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "SendLicenseString"); }
                 return false;
             }
         }
@@ -3541,14 +3541,14 @@ namespace PRILALIO.Networking
                         catch (Exception exceptionLog)
                         {
                             // Connection did not succeed; Maybe server was busy.                            
-                            lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "Server_Loaded"); }
+                            lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "Licensed"); }
                             return false;
                         }
                     }
                 }
                 catch (Exception exceptionLog)
                 {
-                    lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "Server_Loaded"); }
+                    lock (log) { log.addErrorLogEvent("Error", exceptionLog.ToString(), "Licensed"); }
                     return false;
                 }
         }
