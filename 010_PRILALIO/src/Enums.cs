@@ -109,7 +109,9 @@ namespace PRILALIO
         CT16S = 2,
         PagingStation = 3,
         GPZ = 4,
-        Other = 5
+        Other = 5,
+        None = 6,
+        BOB = 7
     }
 
     [Serializable]
@@ -118,7 +120,10 @@ namespace PRILALIO
         Information = 0,
         Debug = 1,
         Warning = 2,
-        Error = 3
+        Error = 3,
+        DeviceClosureIntegrator = 4,
+        ControlSource = 5,
+        EventSchedule = 6
     }
 
     [Serializable]
@@ -197,7 +202,8 @@ namespace PRILALIO
         Red = 0,
         Green = 1,
         Amber = 2,
-        Off = 3
+        Off = 3,
+        Stopped = 4
     }
 
     [Serializable]
@@ -215,7 +221,45 @@ namespace PRILALIO
         ControlOutput = 9,
         VolumeUp = 10,
         VolumeDown = 11,
-        VolumeReset = 12
+        VolumeReset = 12,
+
+        // Key functions that the button lists offer by name only.
+        Cancel = 13,
+        AllCall = 14,
+        Chime = 15,
+        PRIORITY = 16,
+        PROGRAM = 17,
+        LIVE = 18,
+        GROUP = 19,
+        ALERT = 20,
+        MONITOR = 21,
+        LOGOFF = 22,
+        MUTE_MUTE = 23,
+        MUTE_TOTAL = 24,
+        MUTE_MIX = 25,
+        SELECT = 26,
+        UP = 27,
+        DOWN = 28,
+        SEL_FAV_1 = 29,
+        SEL_FAV_2 = 30,
+        SEL_FAV_3 = 31,
+        SEL_FAV_4 = 32,
+        SEL_FAV_5 = 33,
+        SEL_FAV_6 = 34,
+        SEL_FAV_7 = 35,
+        SEL_FAV_8 = 36,
+        SEL_FAV_9 = 37,
+        User1 = 38,
+        Tone1 = 39,
+        Tone2 = 40,
+        Tone3 = 41,
+        Zone_Toggle = 42,
+        Zone_Select = 43,
+        Zone_Deselect = 44,
+        Set_Priority_1 = 45,
+        Clear_Priority_1 = 46,
+        Preempt_Page = 47,
+        RDS_Switch = 48
     }
 
     [Serializable]
@@ -249,6 +293,8 @@ namespace PRILALIO
     {
         Admin = 0,
         Installer = 1,
-        Operator = 2
+        Operator = 2,
+        Limited = 3,
+        ReadOnly = 4
     }
 }

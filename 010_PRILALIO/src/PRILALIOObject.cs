@@ -24,6 +24,7 @@ namespace PRILALIO
         private bool _Mode_8_1;
         private bool _UseWizardValidation;
         private int _TabIndex;
+        private int _ExtenderCount;
         private ObservableCollection<Zone> _Zones = new ObservableCollection<Zone>();
         private ObservableCollection<Amplifier> _Amplifiers = new ObservableCollection<Amplifier>();
         private ObservableCollection<AudioFile> _AudioFiles = new ObservableCollection<AudioFile>();
@@ -205,6 +206,23 @@ namespace PRILALIO
                 {
                     _TabIndex = value;
                     OnPropertyChanged("TabIndex");
+                }
+            }
+        }
+        /// <summary>
+        /// The paging station extenders of the whole system: the devices page keeps it at the sum
+        /// of the stations' extender counts.
+        /// </summary>
+        public int ExtenderCount
+        {
+            get { return _ExtenderCount; }
+            set
+            {
+                if (value != _ExtenderCount)
+                {
+                    _ExtenderCount = value;
+                    IsDirty = true;
+                    OnPropertyChanged("ExtenderCount");
                 }
             }
         }

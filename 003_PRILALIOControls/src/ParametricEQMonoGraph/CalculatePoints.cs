@@ -67,10 +67,10 @@ namespace PRILALIO.Controls.ParametricEQMonoGraph
             ParametricEQControls.EQSlopeEnum m_nSlope = Data.EQControls[EQNumber].Slope;
             switch (m_nSlope)
             {
-                case ParametricEQControls.EQSlopeEnum._6db: newSlope = 6f; break;
-                case ParametricEQControls.EQSlopeEnum._9db: newSlope = 9f; break;
-                case ParametricEQControls.EQSlopeEnum._12db: newSlope = 12f; break;
-                case ParametricEQControls.EQSlopeEnum._15db: newSlope = 15f; break;
+                case ParametricEQControls.EQSlopeEnum._6_dB_Oct: newSlope = 6f; break;
+                case ParametricEQControls.EQSlopeEnum._9_dB_Oct: newSlope = 9f; break;
+                case ParametricEQControls.EQSlopeEnum._12_dB_Oct: newSlope = 12f; break;
+                case ParametricEQControls.EQSlopeEnum._15_dB_Oct: newSlope = 15f; break;
                 default: newSlope = 6f; break;
             }
 
@@ -181,8 +181,7 @@ namespace PRILALIO.Controls.ParametricEQMonoGraph
                 this.vBellCoeffs(m_fFreq, m_fGain, m_fWidth, m_bAssym, m_bBypass, sCoeffs);
             }
 
-            // Index 0 is never written here and keeps whatever value it had before.
-            for (int i = curve_points - 1; i > 0; i--)
+            for (int i = curve_points - 1; i >= 0; i--)
             {
                 psdBoost[i] = 0;
                 for (int j = 0; j < 1; j++)

@@ -34,9 +34,9 @@ namespace PRILALIO.Converters
                     return Enum.GetName(typeof(DeviceTypeEnum), DeviceTypeEnum.Amplifier);
                 case DeviceTypeEnum.GPZ:
                     return Enum.GetName(typeof(DeviceTypeEnum), DeviceTypeEnum.GPZ);
-                // Any unlisted value, including NONE, is shown as the name of NONE.
+                // Any unlisted value, including None, is shown as the name of None.
                 default:
-                    return Enum.GetName(typeof(DeviceTypeEnum), DeviceTypeEnum.NONE);
+                    return Enum.GetName(typeof(DeviceTypeEnum), DeviceTypeEnum.None);
             }
         }
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
@@ -55,9 +55,9 @@ namespace PRILALIO.Converters
                     return DeviceTypeEnum.Amplifier;
                 case "GPZ":
                     return DeviceTypeEnum.GPZ;
-                // An unknown or null string becomes NONE rather than failing the binding.
+                // An unknown or null string becomes None rather than failing the binding.
                 default :
-                    return DeviceTypeEnum.NONE;
+                    return DeviceTypeEnum.None;
             }
         }
     }

@@ -32,7 +32,6 @@ using Telerik.Windows.Data;
 using PRILALIO.Converters;
 using PRILALIO.Extensions;
 using PRILALIO.Networking;
-using PRILALIO.Resources;
 using PRILALIO.Windows;
 using PRILALIO.SystemControl.Windows;
 using PRILALIO.SystemControl.Controls;
@@ -1603,7 +1602,7 @@ namespace PRILALIO.SystemControl
                         }
                     }
                     RadPane sytemtreepane = new RadPane();
-                    m_PSMonitor = new NetworkMonitor(_LOG, _PRILALIO, _Data, DeviceTypeEnum.PS, ps);
+                    m_PSMonitor = new NetworkMonitor(_LOG, _PRILALIO, _Data, DeviceTypeEnum.PagingStation, ps);
                     sytemtreepane.Content = m_PSMonitor;
                     sytemtreepane.Header = psName;
                     sytemtreepane.Tag = psName;

@@ -17,6 +17,8 @@ namespace PRILALIO.Windows
 {
     public partial class Wizard
     {
+        private ObservableCollection<string> _keybuttons;
+        private ObservableCollection<DeviceConnection> _DeviceConnections;
         private PRILALIOObject _PRILALIO;
         private bool _ControlsLoaded;
         private bool _ObjectLoaded;
@@ -39,16 +41,16 @@ namespace PRILALIO.Windows
             _DeviceConnections = new ObservableCollection<DeviceConnection>();
             _keybuttons = new ObservableCollection<string>
             {
-                UITextLookupConverter.GetText("PSButton_" + PSFunctions.None),
+                UITextLookupConverter.GetText("PSButton_" + PSFunctions.Disabled),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.PTT),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.Cancel),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.AllCall),
-                UITextLookupConverter.GetText("PSButton_" + PSFunctions.Message),
+                UITextLookupConverter.GetText("PSButton_" + PSFunctions.MessagePlayback),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.EmergencyMessage),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.Chime),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.ControlOutput),
-                UITextLookupConverter.GetText("PSButton_" + PSFunctions.Schedule),
-                UITextLookupConverter.GetText("PSButton_" + PSFunctions.AudioInput),
+                UITextLookupConverter.GetText("PSButton_" + PSFunctions.ExecSchedule),
+                UITextLookupConverter.GetText("PSButton_" + PSFunctions.BGSource),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.VolumeUp),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.VolumeDown)
             };

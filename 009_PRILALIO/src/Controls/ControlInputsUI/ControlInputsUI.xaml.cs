@@ -18,6 +18,7 @@ namespace PRILALIO.Controls.ControlInputsUI
     /// </summary>
     public partial class ControlInputsUIControl : UserControl
     {
+        private ObservableCollection<ControlInput> _SystemControlInputs;
         /// <summary>
         /// Trimmed name captured when a name box gets focus. LostFocus restores it when the edit is
         /// refused.

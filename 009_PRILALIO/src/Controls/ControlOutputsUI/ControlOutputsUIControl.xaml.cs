@@ -13,6 +13,7 @@ namespace PRILALIO.Controls.ControlOutputsUI
 {
     public partial class ControlOutputsUIControl : UserControl
     {
+        private ObservableCollection<ControlOutput> _SystemControlOutputs;
         private string _Name;
         internal ListView lvOutputs;
         internal CheckBox chkSelectAllOutputs;

@@ -19,6 +19,7 @@ namespace PRILALIO.Controls.CtlInputandScheduleUI
 {
     public partial class CtlInputAndScheduleUIControl : UserControl
     {
+        private ObservableCollection<ControlInput> _SystemControlInputsandSchedules;
         private string _Name;
 
         public CtlInputAndScheduleUIControl()

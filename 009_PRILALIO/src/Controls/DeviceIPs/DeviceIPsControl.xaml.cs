@@ -18,6 +18,8 @@ namespace PRILALIO.Controls.DeviceIPs
     /// </summary>
     public partial class DeviceIPsControl : UserControl, INotifyPropertyChanged
     {
+        private ObservableCollection<Device> _ALLDevices;
+        private ObservableCollection<Device> _newDevices;
         /// <summary>
         /// Maps a device type to its enum name and back. Convert expects a boxed DeviceTypeEnum,
         /// and a null value throws when unboxed. Any type not listed here becomes the name of
@@ -43,7 +45,7 @@ namespace PRILALIO.Controls.DeviceIPs
                     case DeviceTypeEnum.GPZ:
                         return Enum.GetName(typeof(DeviceTypeEnum), DeviceTypeEnum.GPZ);
                     default:
-                        return Enum.GetName(typeof(DeviceTypeEnum), DeviceTypeEnum.Unknown);
+                        return Enum.GetName(typeof(DeviceTypeEnum), DeviceTypeEnum.None);
                 }
             }
             public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
@@ -66,7 +68,7 @@ namespace PRILALIO.Controls.DeviceIPs
                         return DeviceTypeEnum.GPZ;
                     // Any other string, including null, falls through to Unknown.
                     default:
-                        return DeviceTypeEnum.Unknown;
+                        return DeviceTypeEnum.None;
                 }
             }
         }
@@ -401,7 +403,7 @@ namespace PRILALIO.Controls.DeviceIPs
 
         private void radButtonAdd_Click(object sender, RoutedEventArgs e)
         {
-            Device newDevice = new Device("", "", DeviceTypeEnum.Unknown);               // defaults to type = DeviceTypeEnum.Unknown
+            Device newDevice = new Device("", "", DeviceTypeEnum.None);               // defaults to type = DeviceTypeEnum.None
             // Only one pending device exists at a time. Save always reads _newDevices[0].
             _newDevices.Clear();
             _newDevices.Add(newDevice);

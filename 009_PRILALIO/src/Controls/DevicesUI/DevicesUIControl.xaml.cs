@@ -24,6 +24,7 @@ namespace PRILALIO.Controls.DevicesUI
 
     public partial class DevicesUIControl : UserControl
     {
+        private ObservableCollection<DeviceConnection> _deviceConnections;
         #region Variables
         PRILALIOObject _PRILALIO;
         EventLog _LOG;
@@ -220,13 +221,13 @@ namespace PRILALIO.Controls.DevicesUI
                 grid.SelectedItems.Clear();
 
                 // Clone column definitions.
-                foreach (var col in source.Columns.OfType<GridViewColumn>())
+                foreach (var col in source.Columns.OfType<Telerik.Windows.Controls.GridViewColumn>())
                 {
                     var type = col.GetType();
                     // The column is created with its runtime type so that derived column types
                     // stay intact. This needs that type to have a public parameterless
                     // constructor; otherwise Activator throws.
-                    var newColumn = (GridViewColumn)Activator.CreateInstance(type);
+                    var newColumn = (Telerik.Windows.Controls.GridViewColumn)Activator.CreateInstance(type);
                     newColumn.CopyPropertiesFrom(col);
                     grid.Columns.Add(newColumn);
                 }
@@ -309,7 +310,7 @@ namespace PRILALIO.Controls.DevicesUI
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.Set_Priority_1.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.Clear_Priority_1.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.Preempt_Page.ToString()),
-                UITextLookupConverter.GetText("PSButton_" + PSFunctions.Background_Music.ToString()),
+                UITextLookupConverter.GetText("PSButton_" + PSFunctions.BGSource.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.RDS_Switch.ToString())
             };
             var fileNames = new ObservableCollection<AudioFile>();

@@ -7,8 +7,6 @@ using System.Windows.Input;
 using PRILALIO;
 using PRILALIO.Controls;
 using PRILALIO.Converters;
-using PRILALIO.ExceptionCatcher;
-using PRILALIO.Logging;
 using Telerik.Windows.Controls;
 using System.Net;
 using System.Linq;
@@ -23,6 +21,9 @@ namespace PRILALIO.Controls.GPZUI
     /// </summary>
     public partial class GPZUIControl
     {
+        private ObservableCollection<GPZ> _GPZs;
+        private ObservableCollection<HiQNetSubscription> _newSubscriptions = new ObservableCollection<HiQNetSubscription>();
+        private ObservableCollection<EthernetTrigger> _newEthernetTriggers = new ObservableCollection<EthernetTrigger>();
         public event GPZErrorDelegate ErrorReceivedFromGPZ;
         public delegate void GPZErrorDelegate(object sender, EventArgs e);
 

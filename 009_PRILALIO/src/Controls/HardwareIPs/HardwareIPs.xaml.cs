@@ -15,6 +15,8 @@ namespace PRILALIO.Controls.HardwareIPs
     /// </summary>
     public partial class HardwareIPsControl : UserControl
     {
+        private ObservableCollection<Device> _AllDevices;
+        private ObservableCollection<Device> _AvailableDevices;
         #region Members
 
         private PRILALIOObject _PRILALIO;
@@ -363,7 +365,7 @@ namespace PRILALIO.Controls.HardwareIPs
             String oldIP = _PRILALIO.PDXDSPs[index].IP;
             // The dialog gets the shared available list, so it only offers devices not assigned
             // elsewhere, plus the blank entries added during refresh.
-            SystemControl.Windows.HardwareIPSelection deviceIP = new SystemControl.Windows.HardwareIPSelection(_AvailableDevices, oldIP, DeviceTypeEnum.eDSP, _LOG);
+            SystemControl.Windows.HardwareIPSelection deviceIP = new SystemControl.Windows.HardwareIPSelection(_AvailableDevices, oldIP, DeviceTypeEnum.DSP, _LOG);
             deviceIP.ShowDialog();
             if (deviceIP.DialogResult == true)
             {
@@ -410,7 +412,7 @@ namespace PRILALIO.Controls.HardwareIPs
             }
             int index = lvCT16IPs.ItemContainerGenerator.IndexFromContainer(obj);
             String oldIP = _PRILALIO.CT16Ss[index].IP;
-            SystemControl.Windows.HardwareIPSelection deviceIP = new SystemControl.Windows.HardwareIPSelection(_AvailableDevices, oldIP, DeviceTypeEnum.eCT16S, _LOG);
+            SystemControl.Windows.HardwareIPSelection deviceIP = new SystemControl.Windows.HardwareIPSelection(_AvailableDevices, oldIP, DeviceTypeEnum.CT16S, _LOG);
             deviceIP.ShowDialog();
             if (deviceIP.DialogResult == true)
             {
@@ -451,7 +453,7 @@ namespace PRILALIO.Controls.HardwareIPs
             }
             int index = lvPSIPs.ItemContainerGenerator.IndexFromContainer(obj);
             String oldIP = _PRILALIO.PagingStations[index].IP;
-            SystemControl.Windows.HardwareIPSelection deviceIP = new SystemControl.Windows.HardwareIPSelection(_AvailableDevices, oldIP, DeviceTypeEnum.ePagingStation, _LOG);
+            SystemControl.Windows.HardwareIPSelection deviceIP = new SystemControl.Windows.HardwareIPSelection(_AvailableDevices, oldIP, DeviceTypeEnum.PagingStation, _LOG);
             deviceIP.ShowDialog();
             if (deviceIP.DialogResult == true)
             {
@@ -492,7 +494,7 @@ namespace PRILALIO.Controls.HardwareIPs
             }
             int index = lvAmplifierIPs.ItemContainerGenerator.IndexFromContainer(obj);
             String oldIP = _PRILALIO.Amplifiers[index].IP;
-            SystemControl.Windows.HardwareIPSelection deviceIP = new SystemControl.Windows.HardwareIPSelection(_AvailableDevices, oldIP, DeviceTypeEnum.eCrownAmp, _LOG);
+            SystemControl.Windows.HardwareIPSelection deviceIP = new SystemControl.Windows.HardwareIPSelection(_AvailableDevices, oldIP, DeviceTypeEnum.Amplifier, _LOG);
             deviceIP.ShowDialog();
             if (deviceIP.DialogResult == true)
             {
@@ -533,7 +535,7 @@ namespace PRILALIO.Controls.HardwareIPs
             }
             int index = lvGPZIPs.ItemContainerGenerator.IndexFromContainer(obj);
             String oldIP = _PRILALIO.GPZs[index].IP;
-            SystemControl.Windows.HardwareIPSelection deviceIP = new SystemControl.Windows.HardwareIPSelection(_AvailableDevices, oldIP, DeviceTypeEnum.eGpz, _LOG);
+            SystemControl.Windows.HardwareIPSelection deviceIP = new SystemControl.Windows.HardwareIPSelection(_AvailableDevices, oldIP, DeviceTypeEnum.GPZ, _LOG);
             deviceIP.ShowDialog();
             if (deviceIP.DialogResult == true)
             {
@@ -599,7 +601,7 @@ namespace PRILALIO.Controls.HardwareIPs
             // that type.
             if (_PRILALIO.PDXDSPCount > 0)
             {
-                _AvailableDevices.Add(new PRILALIO.Device("", "", DeviceTypeEnum.eDSP));
+                _AvailableDevices.Add(new PRILALIO.Device("", "", DeviceTypeEnum.DSP));
                 foreach (PRILALIO.PDXDSP dsp in _PRILALIO.PDXDSPs)
                 {
                     PRILALIO.Device selectedDevice = null;
@@ -639,7 +641,7 @@ namespace PRILALIO.Controls.HardwareIPs
             }
             if (_PRILALIO.CT16SCount > 0)
             {
-                _AvailableDevices.Add(new PRILALIO.Device("", "", DeviceTypeEnum.eCT16S));
+                _AvailableDevices.Add(new PRILALIO.Device("", "", DeviceTypeEnum.CT16S));
                 foreach (PRILALIO.CT16S CT16S in _PRILALIO.CT16Ss)
                 {
                     PRILALIO.Device selectedDevice = null;
@@ -675,7 +677,7 @@ namespace PRILALIO.Controls.HardwareIPs
             }
             if (_PRILALIO.PagingStations.Count > 0)
             {
-                _AvailableDevices.Add(new PRILALIO.Device("", "", DeviceTypeEnum.ePagingStation));
+                _AvailableDevices.Add(new PRILALIO.Device("", "", DeviceTypeEnum.PagingStation));
                 foreach (PRILALIO.PagingStation PS in _PRILALIO.PagingStations)
                 {
                     PRILALIO.Device selectedDevice = null;
@@ -708,7 +710,7 @@ namespace PRILALIO.Controls.HardwareIPs
             }
             if (_PRILALIO.Amplifiers.Count > 0)
             {
-                _AvailableDevices.Add(new PRILALIO.Device("", "", DeviceTypeEnum.eCrownAmp));
+                _AvailableDevices.Add(new PRILALIO.Device("", "", DeviceTypeEnum.Amplifier));
                 foreach (PRILALIO.Amplifier amp in _PRILALIO.Amplifiers)
                 {
                     PRILALIO.Device selectedDevice = null;
@@ -739,7 +741,7 @@ namespace PRILALIO.Controls.HardwareIPs
             }
             if (_PRILALIO.GPZs.Count > 0)
             {
-                _AvailableDevices.Add(new PRILALIO.Device("", "", DeviceTypeEnum.eGpz));
+                _AvailableDevices.Add(new PRILALIO.Device("", "", DeviceTypeEnum.GPZ));
                 foreach (PRILALIO.GPZ GPZ in _PRILALIO.GPZs)
                 {
                     PRILALIO.Device selectedDevice = null;

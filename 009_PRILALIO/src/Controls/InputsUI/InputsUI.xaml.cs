@@ -18,6 +18,7 @@ namespace PRILALIO.Controls.InputsUI
     /// </summary>
     public partial class InputsUIControl : UserControl
     {
+        private ObservableCollection<AudioInput> _AudioInputs;
         /// <summary>
         /// Name of the row being edited, trimmed, captured when its text box gets focus. LostFocus
         /// puts it back when the new name is refused.

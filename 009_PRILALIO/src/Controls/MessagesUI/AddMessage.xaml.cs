@@ -21,6 +21,7 @@ namespace PRILALIO.Controls.MessagesUI
     /// </summary>
     public partial class AddMessage : Window
     {
+        private ObservableCollection<AudioFile> _Audiofiles;
         /// <summary>
         /// Preview player for the chosen file; it is replaced each time a file is opened and is
         /// released when the window closes.

@@ -20,12 +20,10 @@ using System.Net.Sockets;
 using System.Runtime;
 using System.Threading;
 using System.Collections.ObjectModel;
-using PRILALIO.DataTypes.Base;
 using PRILALIO.Base;
 using PRILALIO.SystemControl;
 using System.Collections.Generic;
 using System.Linq;
-using PRILALIO.SystemControl.Collections;
 using PRILALIO.Converters;
 namespace PRILALIO.Controls.MessagesUI
 {
@@ -34,6 +32,7 @@ namespace PRILALIO.Controls.MessagesUI
     /// </summary>
     public partial class MessagesUIControl : UserControl
     {
+        private ObservableCollection<AudioFile> _AudioFiles;
         /// <summary>
         /// Holds the file being added; the media-opened handler writes its length, so it must be
         /// set before the player for it is created.

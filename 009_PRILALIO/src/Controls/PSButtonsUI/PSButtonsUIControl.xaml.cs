@@ -21,6 +21,8 @@ namespace PRILALIO.Controls.PSButtonsUI
     /// </summary>
     public partial class PSButtonsUIControl : UserControl
     {
+        private ObservableCollection<PRILALIOObject.SystemPSButtonInfo> _SYstemPSButtonInfo;
+        private ObservableCollection<string> _keybuttons;
         public delegate void ErrorDeligate(object sender, EventArgs e);
         private PRILALIOObject _PRILALIO;
         private List<ScheduleAction.ZoneInfo> _currentZoneInfoList;

@@ -290,7 +290,6 @@ namespace PRILALIO.Controls.PagingStationUI
             }
         }
 
-        private AddPagingStation winAddPagingStation;
         private PRILALIOObject _PRILALIO;
         private String _Name;
         private EventLog _LOG;

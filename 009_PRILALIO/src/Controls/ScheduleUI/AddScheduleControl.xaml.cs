@@ -199,29 +199,29 @@ namespace PRILALIO.Controls.ScheduleUI
 
 				switch (sa.ScheduleActionType)
 				{
-                    case ScheduleActionTypes.EMRESET:
+                    case ScheduleActionTypes.EMReset:
                         AddActionEMReset action = new AddActionEMReset(_PRILALIO, sa);
                         // Every editor type reports delay changes to the same handler. That
                         // handler recomputes the minimum interval and re-sorts the list.
                         action.ActionDelay += new AddActionEMReset.ActionDelayDelegate(_addMessagePaybackControl_ActionDelay);
                         pnlActionsOnly.Children.Add(action);
                         break;
-					case ScheduleActionTypes.AUDIOFILE:
+					case ScheduleActionTypes.Playback:
 						AddMessagePalybackControl _addMessagePaybackControl = new AddMessagePalybackControl(_PRILALIO, sa, _Schedule.IsEmergency);
 						_addMessagePaybackControl.ActionDelay += new AddMessagePalybackControl.ActionDelayDelegate(_addMessagePaybackControl_ActionDelay);
 						pnlActionsOnly.Children.Add(_addMessagePaybackControl);
                         break;
-                    case ScheduleActionTypes.INPUT:
+                    case ScheduleActionTypes.Input:
                         AddActionInputControl input = new AddActionInputControl(_PRILALIO, sa);
                         input.ActionDelay += new AddActionInputControl.ActionDelayDelegate(_addMessagePaybackControl_ActionDelay);
                         pnlActionsOnly.Children.Add(input);
                         break;
-					case ScheduleActionTypes.VOLUME:
+					case ScheduleActionTypes.Volume:
 						AddActionVolumeControl _addActionVolumeControl = new AddActionVolumeControl(_PRILALIO, sa);
 						_addActionVolumeControl.ActionDelay += new AddActionVolumeControl.ActionDelayDelegate(_addMessagePaybackControl_ActionDelay);
 						pnlActionsOnly.Children.Add(_addActionVolumeControl);
 						break;
-					case ScheduleActionTypes.CONTROLOUTPUT:
+					case ScheduleActionTypes.ControlOutput:
 						AddActionOutputControl _addActionOutputControl = new AddActionOutputControl(_PRILALIO, sa);
 						_addActionOutputControl.ActionDelay += new AddActionOutputControl.ActionDelayDelegate(_addMessagePaybackControl_ActionDelay);
 						pnlActionsOnly.Children.Add(_addActionOutputControl);
@@ -410,39 +410,39 @@ namespace PRILALIO.Controls.ScheduleUI
 				switch (((Telerik.Windows.Controls.RadComboBoxItem)radComboBoxActions.Items[radComboBoxActions.SelectedIndex]).Tag.ToString())
 				{
 					case "AUDIOFILE":
-						_scheduleAction.ScheduleActionType = ScheduleActionTypes.AUDIOFILE; 
-						_scheduleAction.Name = ScheduleActionTypes.AUDIOFILE.ToString(); 
+						_scheduleAction.ScheduleActionType = ScheduleActionTypes.Playback; 
+						_scheduleAction.Name = ScheduleActionTypes.Playback.ToString(); 
 
                         AddMessagePalybackControl audiofile = new AddMessagePalybackControl(_PRILALIO, _scheduleAction, _Schedule.IsEmergency);
 						gridActions.Children.Add(audiofile);
 						break;
 					
 					case "INPUT":
-						_scheduleAction.ScheduleActionType = ScheduleActionTypes.INPUT; 
-						_scheduleAction.Name = ScheduleActionTypes.INPUT.ToString(); 
+						_scheduleAction.ScheduleActionType = ScheduleActionTypes.Input; 
+						_scheduleAction.Name = ScheduleActionTypes.Input.ToString(); 
 
                         AddActionInputControl input = new AddActionInputControl(_PRILALIO, _scheduleAction); 
 						gridActions.Children.Add(input);
 						break;
 
 					case "VOLUME":
-						_scheduleAction.ScheduleActionType = ScheduleActionTypes.VOLUME; 
-						_scheduleAction.Name = ScheduleActionTypes.VOLUME.ToString(); 
+						_scheduleAction.ScheduleActionType = ScheduleActionTypes.Volume; 
+						_scheduleAction.Name = ScheduleActionTypes.Volume.ToString(); 
 
                         AddActionVolumeControl volume = new AddActionVolumeControl(_PRILALIO, _scheduleAction); 
 						gridActions.Children.Add(volume);
 						break;
 
 					case "CONTROLOUTPUT":
-						_scheduleAction.ScheduleActionType = ScheduleActionTypes.CONTROLOUTPUT; 
-						_scheduleAction.Name = ScheduleActionTypes.CONTROLOUTPUT.ToString();
+						_scheduleAction.ScheduleActionType = ScheduleActionTypes.ControlOutput; 
+						_scheduleAction.Name = ScheduleActionTypes.ControlOutput.ToString();
 
                         AddActionOutputControl output = new AddActionOutputControl(_PRILALIO, _scheduleAction); 
 						gridActions.Children.Add(output);
 						break;
 
                     case "EMRESET":
-                        _scheduleAction.ScheduleActionType = ScheduleActionTypes.EMRESET;
+                        _scheduleAction.ScheduleActionType = ScheduleActionTypes.EMReset;
                         // EMRESET takes its display name from the text lookup. The other types use
                         // their enum name.
                         _scheduleAction.Name = UITextLookupConverter.GetText("ScheduleAddAction_EMReset");
@@ -549,7 +549,7 @@ namespace PRILALIO.Controls.ScheduleUI
                 {
                     //start with action delay
                     _accSecs = _accSecs + actionDelay;
-                    if (action.ScheduleActionType == ScheduleActionTypes.AUDIOFILE)
+                    if (action.ScheduleActionType == ScheduleActionTypes.Playback)
                     {
                         //look for audiofile
                         for (int i = 0; i < _PRILALIO.AudioFiles.Count; ++i)

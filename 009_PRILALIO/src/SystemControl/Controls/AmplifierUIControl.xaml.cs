@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PRILALIO.XMLSerializer;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -9,14 +8,15 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Telerik.Windows.Controls.Input;
 using Telerik.Windows.Controls;
-using PRILALIOObject;
 using System.Net;
 
 namespace PRILALIO.SystemControl.Controls
 {
     public partial class AmplifierUIControl : UserControl
     {
-        private PRILALIOObject.PRILALIOObject _PRILALIO;
+        private ObservableCollection<Amplifier> _displayAmplifiers;
+        private ObservableCollection<HiQNetSubscription> _newSubscriptions;
+        private PRILALIOObject _PRILALIO;
         private EventLog _Log;
         public AmplifierUIControl()
         {
@@ -27,7 +27,7 @@ namespace PRILALIO.SystemControl.Controls
             Telerik.Windows.Controls.StyleManager.ApplicationTheme = new Telerik.Windows.Controls.SummerTheme();
             InitializeComponent();
         }
-        public AmplifierUIControl(PRILALIOObject.PRILALIOObject prilalio, EventLog log)
+        public AmplifierUIControl(PRILALIOObject prilalio, EventLog log)
         {
             _displayAmplifiers = new ObservableCollection<Amplifier>();
             _newSubscriptions = new ObservableCollection<HiQNetSubscription>();

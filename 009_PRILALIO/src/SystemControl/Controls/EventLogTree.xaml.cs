@@ -11,7 +11,6 @@ using PRILALIO.Networking;
 using PRILALIO.Extensions;
 using Telerik.Windows.Controls;
 using PRILALIO;
-using PRILALIO.SystemData;
 using PRILALIO.Converters;
 
 #endregion
@@ -121,7 +120,7 @@ namespace PRILALIO.SystemControl.Controls
             if (!exists)
             {
                 RadPane eventLog = new RadPane();
-                EventLogUI ui = new EventLogUI(this._LOG, UITextLookupConverter.GetText("Menu_Event_Log"), EventTypes.Event,
+                EventLogUI ui = new EventLogUI(this._LOG, UITextLookupConverter.GetText("Menu_Event_Log"), EventTypes.Information,
                     this._MainData, this._LOG);
                 eventLog.Content = ui;
                 eventLog.Header = UITextLookupConverter.GetText("Menu_Event_Log");
@@ -315,7 +314,7 @@ namespace PRILALIO.SystemControl.Controls
             if (!exists)
             {
                 RadPane eventLog = new RadPane();
-                EventLogUI ui = new EventLogUI(this._LOG, UITextLookupConverter.GetText("Menu_Event_Log_Server"), EventTypes.Event,
+                EventLogUI ui = new EventLogUI(this._LOG, UITextLookupConverter.GetText("Menu_Event_Log_Server"), EventTypes.Information,
                     this._MainData, this._SERVERLOG);
                 eventLog.Content = ui;
                 eventLog.Header = UITextLookupConverter.GetText("Menu_Event_Log_Server");

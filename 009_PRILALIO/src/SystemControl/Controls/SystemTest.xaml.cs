@@ -21,6 +21,11 @@ namespace PRILALIO.SystemControl.Controls
     /// </summary>
     public partial class SystemTest : UserControl
     {
+        private ObservableCollection<SystemStatus> _Status;
+        private ObservableCollection<ZoneStatus> _ZoneStatus;
+        private ObservableCollection<ZoneStatus> _AudioStatus;
+        private ObservableCollection<AudioFile> _ZoneFileInfos;
+        private ObservableCollection<AudioFile> _AudioFileInfos;
         #region Fields
 
         const int _SleepTime = 250;
@@ -220,7 +225,7 @@ namespace PRILALIO.SystemControl.Controls
                     system.DeviceName = ps.Name;
                     system.Description = UITextLookupConverter.GetText( "System_Test_Paging_Station" );
                     system.TestState = null;
-                    system.DeviceType = DeviceTypeEnum.PS;
+                    system.DeviceType = DeviceTypeEnum.PagingStation;
                     system.DeviceIP = ps.IP;
                     if ( string.IsNullOrEmpty( system.DeviceIP ) )
                     {
@@ -412,7 +417,7 @@ namespace PRILALIO.SystemControl.Controls
                             }
                         }
                         break;
-                    case DeviceTypeEnum.PS:
+                    case DeviceTypeEnum.PagingStation:
                         IP = _Status[_SelectedIndex].DeviceIP;
 
                         if ( string.IsNullOrEmpty( IP ) || IP == "None" || !IPAddress.TryParse( IP, out address ) )
@@ -1192,7 +1197,7 @@ namespace PRILALIO.SystemControl.Controls
                             LocateCT16S( _Status[_SelectedIndex] );
                         }
                         break;
-                    case DeviceTypeEnum.PS:
+                    case DeviceTypeEnum.PagingStation:
                         IP = _Status[_SelectedIndex].DeviceIP;
 
                         if ( string.IsNullOrEmpty( IP ) || IP == "None" || !IPAddress.TryParse( IP, out address ) )

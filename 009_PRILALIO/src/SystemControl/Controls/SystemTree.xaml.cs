@@ -21,10 +21,7 @@ using PRILALIO.Controls.DevicesUI;
 using PRILALIO.Controls.HardwareIPs;
 using PRILALIO.Controls.DeviceIPs;
 using PRILALIO.Converters;
-using PRILALIO.UDPListeners;
-using PRILALIO.SocketClient;
 using PRILALIO.Windows;
-using PRILALIO.Function;
 using System.Collections.ObjectModel;
 
 namespace PRILALIO.SystemControl.Controls
@@ -34,6 +31,7 @@ namespace PRILALIO.SystemControl.Controls
     /// </summary>
     public partial class SystemTree : UserControl
     {
+        private ObservableCollection<string> _keybuttons;
         #region "Fields"
         private PRILALIOObject _PRILALIO;
         private RadPaneGroup _MainPane;
@@ -62,12 +60,12 @@ namespace PRILALIO.SystemControl.Controls
             // "PSButton_" plus the function name.
             _keybuttons = new ObservableCollection<string>
             {
-                UITextLookupConverter.GetText("PSButton_" + PSFunctions.NONE.ToString()),
+                UITextLookupConverter.GetText("PSButton_" + PSFunctions.Disabled.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.PRIORITY.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.PROGRAM.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.LIVE.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.GROUP.ToString()),
-                UITextLookupConverter.GetText("PSButton_" + PSFunctions.CHIME.ToString()),
+                UITextLookupConverter.GetText("PSButton_" + PSFunctions.Chime.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.ALERT.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.MONITOR.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.LOGOFF.ToString()),
@@ -89,12 +87,12 @@ namespace PRILALIO.SystemControl.Controls
         {
             _keybuttons = new ObservableCollection<string>
             {
-                UITextLookupConverter.GetText("PSButton_" + PSFunctions.NONE.ToString()),
+                UITextLookupConverter.GetText("PSButton_" + PSFunctions.Disabled.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.PRIORITY.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.PROGRAM.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.LIVE.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.GROUP.ToString()),
-                UITextLookupConverter.GetText("PSButton_" + PSFunctions.CHIME.ToString()),
+                UITextLookupConverter.GetText("PSButton_" + PSFunctions.Chime.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.ALERT.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.MONITOR.ToString()),
                 UITextLookupConverter.GetText("PSButton_" + PSFunctions.LOGOFF.ToString()),

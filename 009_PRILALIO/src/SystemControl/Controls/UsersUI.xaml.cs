@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using PRILALIOObject;
 using Telerik.Windows.Controls;
 
 
@@ -18,9 +17,11 @@ namespace PRILALIO.SystemControl.Controls
 {
     public partial class UsersUI : UserControl
     {
+        private ObservableCollection<User> _DisplayUsers;
+        private ObservableCollection<string> _SecurityLevels;
         private EventLog _LOG;
         private MainData _MainData;
-        private PRILALIOObject.PRILALIOObject _PRILALIO;
+        private PRILALIOObject _PRILALIO;
         private User _CurrentUser = new User();
         private string _EnterMode;
         private Users _Users = new Users();
@@ -31,21 +32,21 @@ namespace PRILALIO.SystemControl.Controls
             InitializeComponent();
             _DisplayUsers = new ObservableCollection<User>();
             _SecurityLevels = new ObservableCollection<string>() {
-            UITextLookupConverter.GetText("UserSecurity_" + SecurityLevels.SECURITY_ADMIN.ToString()),
-            UITextLookupConverter.GetText("UserSecurity_" + SecurityLevels.SECURITY_TECH.ToString()), 
-            UITextLookupConverter.GetText("UserSecurity_" + SecurityLevels.SECURITY_OPERATOR.ToString())
+            UITextLookupConverter.GetText("UserSecurity_" + SecurityLevels.Admin.ToString()),
+            UITextLookupConverter.GetText("UserSecurity_" + SecurityLevels.Installer.ToString()), 
+            UITextLookupConverter.GetText("UserSecurity_" + SecurityLevels.Operator.ToString())
             };
         }
 
-        public UsersUI(EventLog log, PRILALIOObject.PRILALIOObject prilalio, MainData mainData)
+        public UsersUI(EventLog log, PRILALIOObject prilalio, MainData mainData)
         {
             Telerik.Windows.Controls.StyleManager.ApplicationTheme = new Telerik.Windows.Controls.SummerTheme();
             InitializeComponent();
             _DisplayUsers = new ObservableCollection<User>();
             _SecurityLevels = new ObservableCollection<string>() { 
-            UITextLookupConverter.GetText("UserSecurity_" + SecurityLevels.SECURITY_ADMIN.ToString()),
-            UITextLookupConverter.GetText("UserSecurity_" + SecurityLevels.SECURITY_TECH.ToString()),
-            UITextLookupConverter.GetText("UserSecurity_" + SecurityLevels.SECURITY_OPERATOR.ToString())
+            UITextLookupConverter.GetText("UserSecurity_" + SecurityLevels.Admin.ToString()),
+            UITextLookupConverter.GetText("UserSecurity_" + SecurityLevels.Installer.ToString()),
+            UITextLookupConverter.GetText("UserSecurity_" + SecurityLevels.Operator.ToString())
             };
             _LOG = log;
             _MainData = mainData;
@@ -53,7 +54,7 @@ namespace PRILALIO.SystemControl.Controls
             this.DataContext = _MainData;
             rcbSecurityLevel.ItemsSource = _SecurityLevels;
             rcbSecurityLevel.SelectedIndex = 2;
-            if (_MainData.SecurityLevel == SecurityLevels.SECURITY_ADMIN)
+            if (_MainData.SecurityLevel == SecurityLevels.Admin)
             {
                 _Users = PRILALIOSocketClient.GetUsers(_MainData.ConnectedServer, _LOG);
                 DecryptUserPasswords(_Users);
@@ -175,10 +176,10 @@ namespace PRILALIO.SystemControl.Controls
             user.Password = pwbPassword.Password;
             switch (rcbSecurityLevel.SelectedIndex)
             {
-                case 0: user.SecurityLevel = SecurityLevels.SECURITY_ADMIN; break;
-                case 1: user.SecurityLevel = SecurityLevels.SECURITY_TECH; break;
-                case 2: user.SecurityLevel = SecurityLevels.SECURITY_OPERATOR; break;
-                default: user.SecurityLevel = SecurityLevels.SECURITY_OPERATOR; break;
+                case 0: user.SecurityLevel = SecurityLevels.Admin; break;
+                case 1: user.SecurityLevel = SecurityLevels.Installer; break;
+                case 2: user.SecurityLevel = SecurityLevels.Operator; break;
+                default: user.SecurityLevel = SecurityLevels.Operator; break;
             }
             user.VerifyPassword = pwbVerify.Password;
             if (_Users == null)
@@ -361,7 +362,7 @@ namespace PRILALIO.SystemControl.Controls
 
         private void txtName_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (_MainData.SecurityLevel == SecurityLevels.SECURITY_ADMIN)
+            if (_MainData.SecurityLevel == SecurityLevels.Admin)
             {
                 if ((lvUsers.SelectedIndex >= 0) && (lvUsers.SelectedIndex < _DisplayUsers.Count))
                 {
@@ -405,9 +406,9 @@ namespace PRILALIO.SystemControl.Controls
             int result = 0;
             switch (security)
             {
-                case SecurityLevels.SECURITY_ADMIN: result = 0; break;
-                case SecurityLevels.SECURITY_TECH: result = 1; break;
-                case SecurityLevels.SECURITY_OPERATOR: result = 2; break;
+                case SecurityLevels.Admin: result = 0; break;
+                case SecurityLevels.Installer: result = 1; break;
+                case SecurityLevels.Operator: result = 2; break;
                 default: result = -1; break;
             };
             return result;
@@ -419,10 +420,10 @@ namespace PRILALIO.SystemControl.Controls
             SecurityLevels setLevel;
             switch (iValue)
             {
-                case 0: setLevel = SecurityLevels.SECURITY_ADMIN; break;
-                case 1: setLevel = SecurityLevels.SECURITY_TECH; break;
-                case 2: setLevel = SecurityLevels.SECURITY_OPERATOR; break;
-                default:setLevel = SecurityLevels.SECURITY_OPERATOR; break;
+                case 0: setLevel = SecurityLevels.Admin; break;
+                case 1: setLevel = SecurityLevels.Installer; break;
+                case 2: setLevel = SecurityLevels.Operator; break;
+                default:setLevel = SecurityLevels.Operator; break;
             }
             return setLevel;
         }
