@@ -782,6 +782,7 @@ namespace PRILALIO.SystemControl
             if (string.IsNullOrEmpty(_Data.LoadedFilePath) == true)
             {
                 Menu_SaveAs_Click(this, new RadRoutedEventArgs());
+                return;
             }
             if (SavePRILALIOFile(_Data.LoadedFilePath) == true)
             {
@@ -1252,7 +1253,7 @@ namespace PRILALIO.SystemControl
                     bool? result = login.ShowDialog();
                     if (result.IsTrue() == true)
                     {
-                        _LOG.addInfoLogEvent("Log_User_Login", login.Name);
+                        _LOG.addInfoLogEvent("Log_User_Login", _Data.UserName);
                     }
                     else
                         if (result.IsFalse() == true)
@@ -1606,7 +1607,7 @@ namespace PRILALIO.SystemControl
                     sytemtreepane.Content = m_PSMonitor;
                     sytemtreepane.Header = psName;
                     sytemtreepane.Tag = psName;
-                    RadDocking.SetSerializationTag(sytemtreepane, "psName");
+                    RadDocking.SetSerializationTag(sytemtreepane, psName);
                     
                     MainPaneGroup.Items.Add(sytemtreepane);
                     foreach (RadPane pane in MainPaneGroup.Items)

@@ -169,7 +169,7 @@ namespace PRILALIO.Controls.PSButtonsUI
                 // Each Index must match the item's position in _SYstemPSButtonInfo, because the
                 // volume handler looks the item up by it.
                 _SYstemPSButtonInfo = _PRILALIO.getPSButtons;
-                for (int i = 0; i < _SYstemPSButtonInfo.Count - 1; i++)
+                for (int i = 0; i < _SYstemPSButtonInfo.Count; i++)
                 {
                     _SYstemPSButtonInfo[i].Index = i;
                 }

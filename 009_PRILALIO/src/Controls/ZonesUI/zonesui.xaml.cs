@@ -51,8 +51,7 @@ namespace PRILALIO.Controls.ZonesUI
             {
                 listViewZones.SelectedIndex = _PRILALIO.Zones.Count - 1;
             }
-            // The bound stops at Count - 1, so the last zone's Index is left unassigned here.
-            for (int i = 0; i < _PRILALIO.Zones.Count - 1; i++)
+            for (int i = 0; i < _PRILALIO.Zones.Count; i++)
             {
                 _PRILALIO.Zones[i].Index = i;
             }
@@ -116,7 +115,7 @@ namespace PRILALIO.Controls.ZonesUI
                 listViewZones.ScrollIntoView(listViewZones.Items[_PRILALIO.Zones.Count - 1]);
 
             }
-            for (int i = 0; i < _PRILALIO.Zones.Count - 1; i++)
+            for (int i = 0; i < _PRILALIO.Zones.Count; i++)
             {
                 _PRILALIO.Zones[i].Index = i;
             }
@@ -147,8 +146,7 @@ namespace PRILALIO.Controls.ZonesUI
                     listViewZones.SelectedIndex = -1;
                 }
             }
-            // Reindexing again stops at Count - 1, leaving the last zone unassigned.
-            for (int i = 0; i < _PRILALIO.Zones.Count - 1; i++)
+            for (int i = 0; i < _PRILALIO.Zones.Count; i++)
             {
                 _PRILALIO.Zones[i].Index = i;
             }

@@ -521,7 +521,7 @@ namespace PRILALIO.SystemControl.Controls
 
         private void CheckBox_Click(object sender, RoutedEventArgs e)
         {
-            this._LOG.LogDebug = true;
+            this._LOG.LogDebug = chkClient_DebugMode.IsChecked == true;
         }
 
     }

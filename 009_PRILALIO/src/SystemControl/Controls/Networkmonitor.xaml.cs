@@ -217,8 +217,8 @@ namespace PRILALIO.SystemControl.Controls
         #endregion
 
         /// <summary>
-        /// Polls once, then sleeps refreshTime (5000 ms), repeatedly. Any exception that reaches
-        /// here ends the loop for good, so polling stops until a new monitor is built.
+        /// Polls once, then sleeps refreshTime (5000 ms), repeatedly. A failed poll (e.g. one
+        /// unreachable unit) is skipped; only an abort or interrupt ends the loop.
         /// </summary>
         private void UpdateStatus()
         {
@@ -226,34 +226,39 @@ namespace PRILALIO.SystemControl.Controls
             {
                 while (true)
                 {
-                    switch (_DeviceType)
+                    try
                     {
-                        case DeviceTypeEnum.DSP:
-                            for (int i = 0; i < _PRILALIO.PDXDSPCount; i++)
-                            {
-                                GetDSPStatus(_PRILALIO.PDXDSPs[i]);
-                            }
-                            break;
-                        case DeviceTypeEnum.BOB:
-                            // GetChannelStatus fetches the full channel list each call, so it runs
-                            // PDXBOBCount times per cycle.
-                            for (int i = 0; i < _PRILALIO.PDXBOBCount; i++)
-                            {
-                                GetChannelStatus();
-                            }
-                            break;
-                        case DeviceTypeEnum.CT16S:
-                            for (int j = 0; j < _PRILALIO.CT16SCount; j++)
-                            {
-                                GetCT16SStatus(_PRILALIO.CT16Ss[j]);
-                            }
-                            break;
-                        case DeviceTypeEnum.PagingStation:
-                            // Reads the single entry built in the PagingStation branch of the
-                            // constructor.
-                            GetPagingStationStatus(_PagingStationStatus[0]);
-                            break;
+                        switch (_DeviceType)
+                        {
+                            case DeviceTypeEnum.DSP:
+                                for (int i = 0; i < _PRILALIO.PDXDSPCount; i++)
+                                {
+                                    GetDSPStatus(_PRILALIO.PDXDSPs[i]);
+                                }
+                                break;
+                            case DeviceTypeEnum.BOB:
+                                // GetChannelStatus fetches the full channel list each call, so it runs
+                                // PDXBOBCount times per cycle.
+                                for (int i = 0; i < _PRILALIO.PDXBOBCount; i++)
+                                {
+                                    GetChannelStatus();
+                                }
+                                break;
+                            case DeviceTypeEnum.CT16S:
+                                for (int j = 0; j < _PRILALIO.CT16SCount; j++)
+                                {
+                                    GetCT16SStatus(_PRILALIO.CT16Ss[j]);
+                                }
+                                break;
+                            case DeviceTypeEnum.PagingStation:
+                                // Reads the single entry built in the PagingStation branch of the
+                                // constructor.
+                                GetPagingStationStatus(_PagingStationStatus[0]);
+                                break;
+                        }
                     }
+                    catch (ThreadInterruptedException) { throw; }
+                    catch (Exception) { }
                     Thread.Sleep(refreshTime);
                 }
             }
@@ -265,7 +270,7 @@ namespace PRILALIO.SystemControl.Controls
 
         /// <summary>
         /// Fills the sixteen numbered failover fields from the unit's XML page. A failed load
-        /// throws out of this method and ends the polling loop; a bad channel element only skips
+        /// throws out of this method and ends this poll; a bad channel element only skips
         /// that channel.
         /// </summary>
         private void GetCT16SStatus(CT16S ct16s)

@@ -54,8 +54,7 @@ namespace PRILALIO.SystemControl.Controls
             String slope = Converters.UITextLookupConverter.GetText("EQ_Header_Slope");
             String freq = Converters.UITextLookupConverter.GetText("EQ_Header_Frequency");
             String width = Converters.UITextLookupConverter.GetText("EQ_Header_Width");
-            // Level uses the same lookup key as bypass, so both headers show the same text.
-            String level = Converters.UITextLookupConverter.GetText("EQ_Header_Bypass");
+            String level = Converters.UITextLookupConverter.GetText("EQ_Header_Boost");
             String bypass = Converters.UITextLookupConverter.GetText("EQ_Header_Bypass");
             String bypassAll = Converters.UITextLookupConverter.GetText("EQ_Header_Bypass_All");
 

@@ -563,9 +563,9 @@ namespace PRILALIO.SystemControl.Controls
                         }
                         else
                         {
-                            // A reply that is not Success still shows the "pinged" text, but
+                            // A reply that is not Success shows the "not pinged" text, and
                             // PingState false disables Locate and Test.
-                            status.PingStatus = UITextLookupConverter.GetText( "System_Test_Pinged" );
+                            status.PingStatus = UITextLookupConverter.GetText( "System_Test_Not_Pinged" );
                             status.PingState = false;
                             status.CanLocateTest = false;
                             _LOG.addWarningLogEvent( "Log_Test_Ping_Failed" );
@@ -1437,7 +1437,7 @@ namespace PRILALIO.SystemControl.Controls
                     string result = client.DownloadString( html1 );
                     if ( result != "<result>OK</result>\r\n" )
                     {
-                        MessageBox.Show( UITextLookupConverter.GetText( "" ), UITextLookupConverter.GetText( "" ), MessageBoxButton.OK );
+                        MessageBox.Show( UITextLookupConverter.GetText( "System_Test_Restore_Failed" ), UITextLookupConverter.GetText( "System_Test_Restore_Failed" ), MessageBoxButton.OK );
                     }
 
                     bool success = PRILALIOSocketClient.FailOverRestore( _MainData.ConnectedServer, _LOG, _Status[_SelectedIndex].DeviceIP );
