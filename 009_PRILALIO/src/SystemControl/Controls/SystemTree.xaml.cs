@@ -420,6 +420,7 @@ namespace PRILALIO.SystemControl.Controls
                 // called with the same collection.
                 CtlInputAndScheduleUIControl uic = new CtlInputAndScheduleUIControl(_PRILALIO.getEnabledControlInputs);
                 uic.UpdateData(_PRILALIO.getEnabledControlInputs);
+                uic.DataContext = _PRILALIO;
                 pane.Content = uic;
                 pane.Header = UITextLookupConverter.GetText("ControlInputandSchedule_InputandSchedule_Short");
                 pane.Tag = "CTLInputAndSchedules";
