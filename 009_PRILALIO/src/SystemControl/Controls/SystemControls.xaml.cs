@@ -21,14 +21,8 @@ namespace PRILALIO.SystemControl.Controls
             InitializeComponent();
             _LOG = log;
             _MainData = mainData;
-            cboOutputs.ItemsSource = prilalio.Outputs.Select(o => new PRILALIOObject.OutputInfo
-            {
-                OutputID = o.ID,
-                Name = o.Name,
-                DeviceIndex = o.DeviceIndex,
-                ChannelIndex = o.ChannelIndex,
-                Output = o
-            }).ToList();
+            // SystemEQControl edits the entry's Output; the box shows its Name.
+            cboOutputs.ItemsSource = prilalio.Outputs.Select(o => new PRILALIOObject.OutputInfo { Name = o.Name, Output = o }).ToList();
             if (cboOutputs.Items.Count > 0)
                 cboOutputs.SelectedIndex = 0;
         }
