@@ -139,6 +139,7 @@ namespace PRILALIO.Windows
                                     {
                                         _Data.LoadedFilePath = dialog.FileName;
                                         _LOG.addInfoLogEvent("Log_Wizard_Data_Saved");
+                                        DialogResult = true;
                                     }
                                 }
                                 else

@@ -427,11 +427,15 @@ namespace PRILALIO.SystemControl.Controls
                 System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
 
                 EventLog serverLog = PRILALIOSocketClient.GetLogEntries(this._MainData.ConnectedServer, this._LOG);
-                // A null reply only records a warning; the placeholder log is discarded,
-                // _SERVERLOG is left as it was and no refresh event is raised.
+                // A null reply records a warning; when there is no server log yet, the empty
+                // placeholder becomes _SERVERLOG, so that the panes and later fetches share it.
                 if (serverLog == null)
                 {
                     serverLog = new EventLog();
+                    if (this._SERVERLOG == null)
+                    {
+                        this._SERVERLOG = serverLog;
+                    }
                     _LOG.addWarningLogEvent("Log_Server_Log_Unavailable");
                 }
                 else   //update existing _SERVERLOG
