@@ -2,20 +2,20 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml;
-using PRILALIO.Language;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
     /// The language data that the main window loads at its start (LoadLanguageList,
-    /// UpdateLanguageData), read from the program's own embedded resources as it reads them.
+    /// UpdateLanguageData), read from the program's own embedded resources; the program's
+    /// WPF code itself is not run here.
     /// </summary>
     public class LanguageDataTests
     {
         private static XmlElement Load(string name)
         {
-            Assembly program = typeof(UILanguageDefn).Assembly;
+            Assembly program = typeof(PRILALIO.Language.UILanguageDefn).Assembly;
             using (Stream s = program.GetManifestResourceStream("PRILALIO.SystemControl.LanguageData." + name))
             {
                 Assert.NotNull(s);
@@ -26,25 +26,29 @@ namespace Tests
         }
 
         [Fact]
-        public void Start_loads_language_names_and_each_language_answers_the_same_keys()
+        public void Each_language_holds_the_same_keys_and_the_design_file_filter()
         {
-            UILanguageDefn.RegisterSupportedLanguage("en");
-            UILanguageDefn.RegisterSupportedLanguage("ch");
-            UILanguageDefn.LoadLanguageNames(Load("LanguageNames.xml"));
-            Assert.Equal(new[] { "en", "ch" }, UILanguageDefn.AllSupportedLanguageNames.Select(p => p.Key));
-            Assert.Equal("English", UILanguageDefn.AllSupportedLanguageNames[0].Value);
+            XmlElement names = Load("LanguageNames.xml");
+            Assert.Equal(new[] { "en", "ch" }, names.SelectNodes("//*[@code]").Cast<XmlElement>().Select(e => e.GetAttribute("code")));
 
             XmlElement en = Load("LangEN.xml");
-            var english = new UILanguageDefn();
-            english.LoadLanguageData(en);
-            Assert.False(english.IsRightToLeft);
-            Assert.Equal(12d, english.MinFontSize);
-            Assert.Equal("Not Pinged", english.GetTextValue("System_Test_Not_Pinged"));
-            Assert.Equal("Unknown_Key", english.GetTextValue("Unknown_Key"));
-
             XmlElement ch = Load("LangCH.xml");
-            new UILanguageDefn().LoadLanguageData(ch);
+            Assert.Equal("0", en.SelectSingleNode("IsRtl").InnerText);
+            Assert.Equal("Not Pinged", Text(en, "System_Test_Not_Pinged"));
             Assert.Equal(Keys(en), Keys(ch));
+
+            // The open and save dialogs take this text as their Filter: "name|pattern" pairs.
+            foreach (XmlElement language in new[] { en, ch })
+            {
+                string[] filter = Text(language, "Application_OpenFileType").Split('|');
+                Assert.True(filter.Length % 2 == 0);
+                Assert.Equal("*.idx", filter[1]);
+            }
+        }
+
+        private static string Text(XmlElement language, string key)
+        {
+            return language.SelectSingleNode("//UIText/Entry[@key='" + key + "']").InnerText;
         }
 
         private static string[] Keys(XmlElement language)

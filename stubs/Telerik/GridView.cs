@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -89,6 +90,18 @@ namespace Telerik.Windows.Controls
         }
     }
 
+    /// <summary>
+    /// A column declared in XAML, bound through DataMemberBinding.
+    /// </summary>
+    public class GridViewDataColumn : GridViewColumn
+    {
+        public new BindingBase DataMemberBinding
+        {
+            get { return Binding; }
+            set { Binding = value; }
+        }
+    }
+
     public class RadGridView : GridViewDataControl
     {
     }
@@ -97,9 +110,9 @@ namespace Telerik.Windows.Controls
 namespace Telerik.Windows.Controls.GridView
 {
     /// <summary>
-    /// The grid's columns, seen as Telerik-typed columns.
+    /// The grid's columns, seen as Telerik-typed columns; XAML adds its columns through IList.
     /// </summary>
-    public class GridViewColumnCollection : IList<Controls.GridViewColumn>
+    public class GridViewColumnCollection : IList<Controls.GridViewColumn>, IList
     {
         private readonly IList<DataGridColumn> _columns;
 
@@ -126,6 +139,16 @@ namespace Telerik.Windows.Controls.GridView
         public void RemoveAt(int index) { _columns.RemoveAt(index); }
         public IEnumerator<Controls.GridViewColumn> GetEnumerator() { return _columns.OfType<Controls.GridViewColumn>().GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+        object IList.this[int index] { get { return this[index]; } set { this[index] = (Controls.GridViewColumn)value; } }
+        bool IList.IsFixedSize { get { return false; } }
+        bool ICollection.IsSynchronized { get { return false; } }
+        object ICollection.SyncRoot { get { return this; } }
+        int IList.Add(object value) { Add((Controls.GridViewColumn)value); return Count - 1; }
+        bool IList.Contains(object value) { return _columns.Contains(value as DataGridColumn); }
+        int IList.IndexOf(object value) { return _columns.IndexOf(value as DataGridColumn); }
+        void IList.Insert(int index, object value) { Insert(index, (Controls.GridViewColumn)value); }
+        void IList.Remove(object value) { Remove((Controls.GridViewColumn)value); }
+        void ICollection.CopyTo(Array array, int index) { ((ICollection)this.ToList()).CopyTo(array, index); }
     }
 
     /// <summary>
@@ -207,7 +230,7 @@ namespace Telerik.Windows.Controls.GridView
 
         /// <summary>
         /// Writes the rows, in the order shown, as CSV: one line a row, the visible columns only,
-        /// with a header line when asked.
+        /// each value as its column's converter shows it, with a header line when asked.
         /// </summary>
         public void Export(Stream stream, GridViewExportOptions options)
         {
@@ -220,7 +243,9 @@ namespace Telerik.Windows.Controls.GridView
                 writer.WriteLine(string.Join(",", columns.Select(c =>
                 {
                     var property = row.GetType().GetProperty(c.DataMemberBinding);
-                    return Csv(property == null ? null : property.GetValue(row, null));
+                    object value = property == null ? null : property.GetValue(row, null);
+                    var converter = ((Binding)c.Binding).Converter;
+                    return Csv(converter == null ? value : converter.Convert(value, typeof(string), ((Binding)c.Binding).ConverterParameter, CultureInfo.CurrentCulture));
                 })));
             }
             writer.Flush();

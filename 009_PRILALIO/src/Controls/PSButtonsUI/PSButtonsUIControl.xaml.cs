@@ -369,6 +369,29 @@ namespace PRILALIO.Controls.PSButtonsUI
     }
 
     /// <summary>
+    /// Shows a button's function as its entry in the KeyFunctions lists ("PSButton_" + the
+    /// PSFunctions name, looked up as UI text) and turns a chosen entry back into that member.
+    /// </summary>
+    [ValueConversion(typeof(PSFunctions), typeof(string))]
+    public class KeyFunctionConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return UITextLookupConverter.GetText("PSButton_" + value);
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            foreach (PSFunctions function in Enum.GetValues(typeof(PSFunctions)))
+            {
+                if (UITextLookupConverter.GetText("PSButton_" + function) == value as string)
+                    return function;
+            }
+            return Binding.DoNothing;
+        }
+    }
+
+    /// <summary>
     /// Lays out button labels in three columns of 25 rows, so 75 fit on each sheet.
     /// </summary>
     public class TalvitraPrint

@@ -59,6 +59,8 @@ namespace PRILALIO.SystemControl.Controls
             String bypassAll = Converters.UITextLookupConverter.GetText("EQ_Header_Bypass_All");
 
             PRILALIO.Controls.ParametricEQMonoUC customParamEqMonoUC = new PRILALIO.Controls.ParametricEQMonoUC(data, num, type, slope, freq, width, level, bypass, bypassAll);
+            // "Bypass all" is written back to the output, which Send EQ reads.
+            customParamEqMonoUC.BypassSet += (sender, e) => _OutputInfo.Output.ByPassAll = data.BypassAll;
 
             gridEQ.Children.Add(customParamEqMonoUC);
             this.DataContext = _OutputInfo;

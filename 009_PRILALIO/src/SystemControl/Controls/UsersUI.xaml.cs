@@ -237,6 +237,9 @@ namespace PRILALIO.SystemControl.Controls
             }
             else
             {
+                ((User)lvUsers.SelectedItem).OldPassword = pwbOldPassword.Password;
+                ((User)lvUsers.SelectedItem).Password = pwbPassword.Password;
+                ((User)lvUsers.SelectedItem).VerifyPassword = pwbVerify.Password;
                 Validation validation = ((User)lvUsers.SelectedItem).Validate(_Users.UserList, _EnterMode);
                 if (validation.IsValid)
                 {
@@ -245,7 +248,10 @@ namespace PRILALIO.SystemControl.Controls
                         ((User)lvUsers.SelectedItem).Password = Users.Hop(((User)lvUsers.SelectedItem).Password);
                         ((User)lvUsers.SelectedItem).OldPassword = Users.Hop(((User)lvUsers.SelectedItem).OldPassword);
                         ((User)lvUsers.SelectedItem).VerifyPassword = Users.Hop(((User)lvUsers.SelectedItem).VerifyPassword);
-                        PRILALIOSocketClient.ModifyUser(_MainData.ConnectedServer, _LOG, (User)lvUsers.SelectedItem);
+                        if (PRILALIOSocketClient.ModifyUser(_MainData.ConnectedServer, _LOG, (User)lvUsers.SelectedItem) != null)
+                        {
+                            ((User)lvUsers.SelectedItem).OldName = ((User)lvUsers.SelectedItem).Name;
+                        }
                         DecryptUserPassword((User)lvUsers.SelectedItem);
                     }
                     lvUsers.SelectedIndex = -1;
