@@ -75,7 +75,11 @@ namespace Tests
         {
             var design = DesignTests.BuildDesign();
             Assert.True(PRILALIOSocketClient.PublishPRILALIOFile(_server, _log, design));
-            Assert.True(PRILALIOSocketClient.ServerLoaded(_server, _log));
+            // The server loads the design for a while; ServerLoaded answers true until it is done.
+            DateTime until = DateTime.Now.AddSeconds(10);
+            while (PRILALIOSocketClient.ServerLoaded(_server, _log) && DateTime.Now < until)
+                System.Threading.Thread.Sleep(100);
+            Assert.False(PRILALIOSocketClient.ServerLoaded(_server, _log));
 
             var back = PRILALIOSocketClient.GetPRILALIOFile(_server, _log);
             Assert.Equal(design.ID, back.ID);
@@ -161,12 +165,14 @@ namespace Tests
             var design = DesignTests.BuildDesign();
             design.PDXDSPs[0].IP = "127.0.0.31";
             design.PagingStations[0].IP = "127.0.0.32";
+            design.PagingStations[0].ExtenderCount = 1;
             design.HasFailover = true;
             design.CT16Ss.Add(new CT16S("CT16S 1", 1, 16) { IP = "127.0.0.33" });
             Assert.True(PRILALIOSocketClient.PublishPRILALIOFile(_server, _log, design));
             var zone = design.Zones[0];
 
             Assert.False(PRILALIOSocketClient.VerifyHiQNetDeviceIP(_server, _log, "127.0.0.31"));
+            Assert.False(PRILALIOSocketClient.VerifyPagingStationIP(_server, _log, "127.0.0.32"));
             Assert.False(PRILALIOSocketClient.TestZone(_server, _log, zone));
             Assert.Equal(LightState.Red, PRILALIOSocketClient.GetOutputChannelStatus(_server, _log).Channels[0].Signal);
             Assert.False(PRILALIOSocketClient.FailOverRestore(_server, _log, "127.0.0.33"));
@@ -178,6 +184,8 @@ namespace Tests
                     Assert.True(PRILALIOSocketClient.AddDevice(_server, _log, device));
 
                 Assert.True(PRILALIOSocketClient.VerifyHiQNetDeviceIP(_server, _log, "127.0.0.31"));
+                Assert.True(PRILALIOSocketClient.VerifyPagingStationIP(_server, _log, "127.0.0.32"));
+                Assert.False(PRILALIOSocketClient.VerifyPagingStationIP(_server, _log, "127.0.0.31"));
                 Assert.True(PRILALIOSocketClient.TestZone(_server, _log, zone));
                 var channels = PRILALIOSocketClient.GetOutputChannelStatus(_server, _log).Channels;
                 Assert.Equal(design.Outputs.Select(o => o.Name), channels.Select(c => c.Name));
@@ -185,6 +193,7 @@ namespace Tests
                 var station = PRILALIOSocketClient.GetPagingStationStatus(_server, _log, 0);
                 Assert.Equal("Button 1", station.MainStatus.Button1.ButtonLabel);
                 Assert.Equal(LightState.Green, station.MainStatus.Button1.Light);
+                Assert.Equal("Button 16", station.ExtenderStatus[0].Button1.ButtonLabel);
                 Assert.True(PRILALIOSocketClient.FailOverRestore(_server, _log, "127.0.0.33"));
             }
             finally

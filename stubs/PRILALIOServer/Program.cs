@@ -1,6 +1,8 @@
 // A stand-in of the system's server, for running and testing the client here: it starts the
 // server on the settings of App.config, which these arguments override:
 //   --address <ip>  --announce <ip>  --users <file>
+// With no address it listens on every address of this machine and names, and announces to, the
+// machine's own network address.
 using System;
 using System.Threading;
 using PRILALIO.Utility;
@@ -11,8 +13,8 @@ namespace PRILALIOServer
     {
         public static int Main(string[] args)
         {
-            string address = Configuration.GetStringValue("ServerAddress", "127.0.0.1");
-            string announce = Configuration.GetStringValue("AnnounceAddress", "127.0.0.1");
+            string address = Configuration.GetStringValue("ServerAddress", null);
+            string announce = Configuration.GetStringValue("AnnounceAddress", null);
             string users = Configuration.GetStringValue("UsersFile", null);
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
@@ -30,7 +32,8 @@ namespace PRILALIOServer
             using (var server = new StandInServer(address, announce, ServerState.LoadUsers(users)))
             {
                 server.Start();
-                Console.WriteLine("PRILALIOServer stand-in on {0}:{1}, announcing to {2}:{3}", address, StandInServer.CommandPort, announce, StandInServer.AnnouncePort);
+                Console.WriteLine("PRILALIOServer stand-in on {0}:{1} ({2}), announcing to {3}:{4}", server.Address, StandInServer.CommandPort,
+                    address == null ? "every address" : address, server.AnnounceAddress, StandInServer.AnnouncePort);
                 new ManualResetEvent(false).WaitOne();
             }
             return 0;

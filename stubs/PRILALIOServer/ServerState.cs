@@ -216,6 +216,9 @@ namespace PRILALIOServer
                         response.Data = HasDevice((string)data, DeviceTypeEnum.DSP, DeviceTypeEnum.Amplifier, DeviceTypeEnum.CT16S, DeviceTypeEnum.GPZ);
                         break;
                     case CommandTypes.VerifyPagingStationIP:
+                        // The client reads only the response code.
+                        response.Response = HasDevice((string)data, DeviceTypeEnum.PagingStation) ? ResponseTypes.Okay : ResponseTypes.DoesNotExist;
+                        break;
                     case CommandTypes.TestPagingStation:
                         response.Data = HasDevice((string)data, DeviceTypeEnum.PagingStation);
                         break;
@@ -333,7 +336,9 @@ namespace PRILALIOServer
             {
                 object panel = button.Extender == 0 ? (object)status.MainStatus
                     : button.Extender <= status.ExtenderStatus.Count ? status.ExtenderStatus[button.Extender - 1] : null;
-                var property = panel == null ? null : panel.GetType().GetProperty("Button" + button.ButtonNumber);
+                // Numbers run across the station: the main unit has 1-15, extender k 16 + 10(k-1) on.
+                int place = button.Extender == 0 ? button.ButtonNumber : button.ButtonNumber - 15 - 10 * (button.Extender - 1);
+                var property = panel == null ? null : panel.GetType().GetProperty("Button" + place);
                 if (property == null)
                     continue;
                 var lamp = (PagingStationButtonStatus)property.GetValue(panel, null);

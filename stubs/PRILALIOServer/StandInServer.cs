@@ -3,7 +3,9 @@
 // closes the connection, and announces itself with "PRILALIOServer <ip>" (UTF-16LE) on UDP 16001.
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
@@ -24,15 +26,34 @@ namespace PRILALIOServer
         private Timer _announcer;
         private volatile bool _running;
 
+        /// <summary>
+        /// A null or empty address listens on every address of the machine and names its own
+        /// network address; a null or empty announce address announces to that address.
+        /// </summary>
         public StandInServer(string address, string announceAddress, Users users)
         {
-            _address = address;
-            _announceAddress = announceAddress;
-            _listener = new TcpListener(IPAddress.Parse(address), CommandPort);
+            _address = string.IsNullOrEmpty(address) ? OwnAddress() : address;
+            _announceAddress = string.IsNullOrEmpty(announceAddress) ? OwnAddress() : announceAddress;
+            _listener = new TcpListener(string.IsNullOrEmpty(address) ? IPAddress.Any : IPAddress.Parse(address), CommandPort);
             State = new ServerState(users);
         }
 
         public ServerState State { get; private set; }
+        public string Address { get { return _address; } }
+        public string AnnounceAddress { get { return _announceAddress; } }
+
+        /// <summary>
+        /// The first IPv4 address of an up, multicast-capable, non-loopback adapter: one that the
+        /// client's UDPListener binds. Without one, the loopback address.
+        /// </summary>
+        private static string OwnAddress()
+        {
+            IPAddress own = NetworkInterface.GetAllNetworkInterfaces()
+                .Where(n => n.OperationalStatus == OperationalStatus.Up && n.SupportsMulticast && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+                .SelectMany(n => n.GetIPProperties().UnicastAddresses.Select(a => a.Address))
+                .FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(a));
+            return (own ?? IPAddress.Loopback).ToString();
+        }
 
         public void Start()
         {
@@ -48,7 +69,7 @@ namespace PRILALIOServer
             try
             {
                 byte[] text = Encoding.Unicode.GetBytes("PRILALIOServer " + _address);
-                using (var udp = new UdpClient())
+                using (var udp = new UdpClient { EnableBroadcast = true })
                     udp.Send(text, text.Length, new IPEndPoint(IPAddress.Parse(_announceAddress), AnnouncePort));
             }
             catch (SocketException)

@@ -101,6 +101,16 @@ namespace Telerik.Windows.Controls
             RaiseEvent(new RadRoutedEventArgs(RadClickEvent, this));
         }
 
+        /// <summary>
+        /// An item that opens a submenu takes the click too.
+        /// </summary>
+        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonDown(e);
+            if (HasItems)
+                RaiseEvent(new RadRoutedEventArgs(RadClickEvent, this));
+        }
+
         protected override void OnSubmenuOpened(RoutedEventArgs e)
         {
             base.OnSubmenuOpened(e);
@@ -169,19 +179,16 @@ namespace Telerik.Windows.Controls
 
     public class RadRangeBaseValueChangedEventArgs : RoutedEventArgs
     {
-        public RadRangeBaseValueChangedEventArgs(double? oldValue, double? newValue)
+        public RadRangeBaseValueChangedEventArgs(double? newValue)
         {
-            OldValue = oldValue;
             NewValue = newValue;
         }
 
-        public double? OldValue { get; private set; }
         public double? NewValue { get; private set; }
     }
 
     /// <summary>
-    /// A text box for a number between Minimum and Maximum; the arrow keys and the mouse wheel
-    /// step it by SmallChange.
+    /// A text box for a number between Minimum and Maximum.
     /// </summary>
     public class RadNumericUpDown : TextBox
     {
@@ -258,7 +265,7 @@ namespace Telerik.Windows.Controls
             var box = (RadNumericUpDown)d;
             box.ShowValue();
             if (box.ValueChanged != null)
-                box.ValueChanged(box, new RadRangeBaseValueChangedEventArgs((double?)e.OldValue, (double?)e.NewValue));
+                box.ValueChanged(box, new RadRangeBaseValueChangedEventArgs((double?)e.NewValue));
         }
 
         private void ShowValue()
@@ -280,28 +287,6 @@ namespace Telerik.Windows.Controls
         {
             base.OnLostKeyboardFocus(e);
             ShowValue();
-        }
-
-        protected override void OnPreviewKeyDown(KeyEventArgs e)
-        {
-            base.OnPreviewKeyDown(e);
-            if (e.Key == Key.Up || e.Key == Key.Down)
-            {
-                Step(e.Key == Key.Up ? 1 : -1);
-                e.Handled = true;
-            }
-        }
-
-        protected override void OnMouseWheel(MouseWheelEventArgs e)
-        {
-            base.OnMouseWheel(e);
-            Step(Math.Sign(e.Delta));
-            e.Handled = true;
-        }
-
-        private void Step(int direction)
-        {
-            SetCurrentValue(ValueProperty, (Value ?? 0) + direction * SmallChange);
         }
     }
 

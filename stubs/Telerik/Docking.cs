@@ -1,5 +1,6 @@
 // Stands in for Telerik's docking controls: a dock panel whose split containers dock to a side and
 // whose pane groups show their panes as tabs.
+using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -8,11 +9,7 @@ namespace Telerik.Windows.Controls
     public enum DockState
     {
         DockedLeft,
-        DockedRight,
-        DockedTop,
-        DockedBottom,
-        FloatingDockable,
-        FloatingOnly
+        DockedBottom
     }
 
     /// <summary>
@@ -26,11 +23,6 @@ namespace Telerik.Windows.Controls
         public static void SetSerializationTag(DependencyObject element, string tag)
         {
             element.SetValue(SerializationTagProperty, tag);
-        }
-
-        public static string GetSerializationTag(DependencyObject element)
-        {
-            return (string)element.GetValue(SerializationTagProperty);
         }
 
         private UIElement _documentHost;
@@ -62,8 +54,6 @@ namespace Telerik.Windows.Controls
                 switch (value)
                 {
                     case DockState.DockedLeft: SetDock(this, Dock.Left); Width = 250; break;
-                    case DockState.DockedRight: SetDock(this, Dock.Right); Width = 250; break;
-                    case DockState.DockedTop: SetDock(this, Dock.Top); Height = 200; break;
                     case DockState.DockedBottom: SetDock(this, Dock.Bottom); Height = 200; break;
                 }
             }
@@ -71,16 +61,28 @@ namespace Telerik.Windows.Controls
     }
 
     /// <summary>
-    /// Its panes show as tabs.
+    /// Its panes show as tabs; a pane that the program adds comes to the front.
     /// </summary>
     public class RadPaneGroup : TabControl
     {
+        protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
+        {
+            base.OnItemsChanged(e);
+            if (e.Action == NotifyCollectionChangedAction.Add)
+                SelectedItem = e.NewItems[e.NewItems.Count - 1];
+        }
     }
 
     /// <summary>
-    /// A pane: a Header and its Content; the content's parent is the pane.
+    /// A pane: a Header and its Content; the content's parent is the pane. A pane that the program
+    /// focuses comes to the front.
     /// </summary>
     public class RadPane : TabItem
     {
+        protected override void OnGotFocus(RoutedEventArgs e)
+        {
+            base.OnGotFocus(e);
+            IsSelected = true;
+        }
     }
 }

@@ -41,16 +41,12 @@ namespace Telerik.Windows.Controls
     {
         None = 0,
         Cells = 1,
-        Header = 2,
-        Footer = 4
+        Header = 2
     }
 
     public enum ExportFormat
     {
-        Csv,
-        Html,
-        Text,
-        ExcelML
+        Csv
     }
 
     public class GridViewExportOptions
