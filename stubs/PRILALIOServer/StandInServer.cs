@@ -32,8 +32,9 @@ namespace PRILALIOServer
         /// </summary>
         public StandInServer(string address, string announceAddress, Users users)
         {
-            _address = string.IsNullOrEmpty(address) ? OwnAddress() : address;
-            _announceAddress = string.IsNullOrEmpty(announceAddress) ? OwnAddress() : announceAddress;
+            string own = OwnAddress();
+            _address = string.IsNullOrEmpty(address) ? own : address;
+            _announceAddress = string.IsNullOrEmpty(announceAddress) ? own : announceAddress;
             _listener = new TcpListener(string.IsNullOrEmpty(address) ? IPAddress.Any : IPAddress.Parse(address), CommandPort);
             State = new ServerState(users);
         }

@@ -240,8 +240,8 @@ namespace Telerik.Windows.Controls.GridView
                 {
                     var property = row.GetType().GetProperty(c.DataMemberBinding);
                     object value = property == null ? null : property.GetValue(row, null);
-                    var converter = ((Binding)c.Binding).Converter;
-                    return Csv(converter == null ? value : converter.Convert(value, typeof(string), ((Binding)c.Binding).ConverterParameter, CultureInfo.CurrentCulture));
+                    var binding = (Binding)c.Binding;
+                    return Csv(binding.Converter == null ? value : binding.Converter.Convert(value, typeof(string), binding.ConverterParameter, CultureInfo.CurrentCulture));
                 })));
             }
             writer.Flush();
