@@ -14,6 +14,7 @@ namespace Tests
             var payload = new MultiSVSet();
             payload.StateVariables.Add(new StateVariable(new UWORD(1), DataTypeEnum.BLOCK) { Value = new BLOCK("414243") });
             payload.StateVariables.Add(new StateVariable(new UWORD(2), DataTypeEnum.LONG) { Value = new LONG(-5) });
+            payload.StateVariables.Add(new StateVariable(new UWORD(3), DataTypeEnum.BYTE) { Value = new BYTE((sbyte)-5) });
             var message = new HiQNetMessage
             {
                 SourceAddress = new HiQNetAddress("0001"),
@@ -50,9 +51,10 @@ namespace Tests
             Assert.Equal(session ? (ushort?)0x0642 : null, read.SessionId?.Value);
 
             var svs = ((MultiSVSet)read.Payload).StateVariables;
-            Assert.Equal(new ushort[] { 1, 2 }, svs.Select(sv => sv.StateVariableId.Value));
+            Assert.Equal(new ushort[] { 1, 2, 3 }, svs.Select(sv => sv.StateVariableId.Value));
             Assert.Equal("ABC", svs[0].GetValue<BLOCK>().AsciiValue);
             Assert.Equal(-5, svs[1].GetValue<LONG>().Value);
+            Assert.Equal(-5, svs[2].GetValue<BYTE>().Value);
         }
 
         [Fact]

@@ -23,8 +23,8 @@ namespace EvdeRex.HiQNet.Core.DataTypes
 
         public BYTE(sbyte data)
         {
-            // Convert.ToByte throws OverflowException for negative values.
-            _data = new[] { Convert.ToByte(data) };
+            // Negative values are stored as their two's-complement raw byte.
+            _data = new[] { unchecked((byte)data) };
         }
 
         #endregion
@@ -36,7 +36,7 @@ namespace EvdeRex.HiQNet.Core.DataTypes
             get
             {
                 if (_data.Length > 0)
-                    return Convert.ToSByte(_data[0]);
+                    return unchecked((sbyte)_data[0]);
 
                 throw new Exception("A value has not been assigned to this data type");
             }
