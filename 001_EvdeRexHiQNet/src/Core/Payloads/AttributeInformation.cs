@@ -180,6 +180,7 @@ namespace EvdeRex.HiQNet.Core.Payloads
                 commandParts.Add(this.AttributeStatus.GetBytes());
                 if (this.AttributeData != null)
                 {
+                    commandParts.Add(new byte[] { (byte)this.AttributeDataType });
                     commandParts.Add(this.AttributeData.GetBytes());
                 }
             }
