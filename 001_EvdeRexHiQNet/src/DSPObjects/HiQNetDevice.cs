@@ -28,6 +28,7 @@ namespace EvdeRex.HiQNet.DSPObjects
         /// </summary>
         public HiQNetDevice()
         {
+            _sessionNumber = new UWORD(0);
         }
 
         /// <summary>
@@ -230,7 +231,7 @@ namespace EvdeRex.HiQNet.DSPObjects
                 return false;
             }
 
-            return true;
+            return _connection.Connected;
         }
 
         private void ProcessMessage(IAsyncResult ar)
