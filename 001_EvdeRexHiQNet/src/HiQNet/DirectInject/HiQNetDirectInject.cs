@@ -61,11 +61,14 @@ namespace HiQNet.DirectInject
                         }
                     case EndTransmission:
                         {
+                            // An end marker with no open frame is dropped like any other stray byte.
+                            if (CurrentMessage == null)
+                            {
+                                break;
+                            }
                             // The returned checksum is discarded, so frames are not rejected on a
                             // mismatch.
                             CalculateChecksum(CurrentMessage);
-                            // An end marker with no open frame makes CurrentMessage null, and
-                            // ToArray then throws.
                             Result.Add(HiQNetDICommand.Parse(CurrentMessage.ToArray()));
                             CurrentMessage = null;
                             break;
