@@ -144,6 +144,9 @@ namespace PRILALIO.Controls
       //------------------------------------------------------------------------------------------
       public void Dispose()
       {
+         // The parameterless constructor creates no handles, so there is nothing to unhook.
+         if (rectangleToMove == null)
+            return;
          rectangleToMove.MouseMove -= _myRec_MouseMove;
          rectangleToMove.MouseLeftButtonDown -= _myRec_MouseLeftButtonDown;
          rectangleToMove.MouseLeftButtonUp -= _myRec_MouseLeftButtonUp;
@@ -260,6 +263,11 @@ namespace PRILALIO.Controls
                   tempRect.Fill = new SolidColorBrush(Color.FromArgb(0x63, 255, 255, 255));
                   _mouseVerticalPosition = -1;
                   _mouseHorizontalPosition = -1;
+
+                  if (ReDrawLine_graph != null)
+                  {
+                     ReDrawLine_graph(this, new System.EventArgs());
+                  }
 
                   return;
                }
@@ -562,7 +570,7 @@ namespace PRILALIO.Controls
                }
 
                // The handle starts at 0 dB, with its frequency taken from the click X.
-               Data.EQControls[freeRec].Frequency = ConvertMousePositionToFrequency(_mouseHorizontalPosition);
+               Data.EQControls[freeRec].Frequency = ConvertMousePositionToFrequency(_mouseHorizontalPosition - 5);
                Data.EQControls[freeRec].BoostCut = 0;
                GlobalVar.RecPosition[freeRec, 0] = (int.Parse(Math.Round(_mouseHorizontalPosition, 0).ToString()));
                GlobalVar.RecPosition[freeRec, 1] = (int.Parse(Math.Round(_mouseVerticalPosition, 0).ToString()));
