@@ -393,7 +393,10 @@ namespace HiQnetServer
                 _udpListener.Stop();
             }
 
-            _eventBus.Dispose();
+            if (_eventBus != null)
+            {
+                _eventBus.Dispose();
+            }
         }
         #endregion
     }
