@@ -67,7 +67,16 @@ namespace HiQnetServer
         {
             TcpListener listener = (TcpListener)ar.AsyncState;
 
-            TcpClient client = listener.EndAcceptTcpClient(ar);
+            TcpClient client;
+            try
+            {
+                client = listener.EndAcceptTcpClient(ar);
+            }
+            catch (Exception)
+            {
+                // The listener was stopped while this accept was pending.
+                return;
+            }
 
             // Signalled as soon as the client is accepted, so the listener thread can queue the
             // next accept while this connection is still being read.
@@ -133,6 +142,11 @@ namespace HiQnetServer
         {
             if (_listenerThread != null)
             {
+                if (_listener != null)
+                {
+                    _listener.Stop();
+                }
+
                 // Gives the thread up to 100 ms to end on its own before aborting it.
                 if (!_listenerThread.Join(100))
                 {
