@@ -213,8 +213,8 @@ namespace HiQnetServer.Routing
 
             // Each Hello takes a new session number from the counter, so reconnecting sends a
             // different one.
-            _sesstionId = GetSessionId();
-            payload.SessionNumber = new UWORD(_sesstionId);
+            ushort sessionId = GetSessionId();
+            payload.SessionNumber = new UWORD(sessionId);
             payload.FlagMask = new UWORD("01FF".HexStringToByteArray());
 
             helloMessage.Payload = payload;
