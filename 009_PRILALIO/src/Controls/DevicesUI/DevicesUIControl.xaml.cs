@@ -278,6 +278,7 @@ namespace PRILALIO.Controls.DevicesUI
             // The system extender count is rebuilt as the sum over all paging stations. It is
             // written only when it differs, so an unchanged value does not trigger a property
             // change.
+            bool wasDirty = _PRILALIO.IsDirty;
             int extcount = 0;
             foreach (PagingStation ps in _PRILALIO.PagingStations)
             {
@@ -287,6 +288,7 @@ namespace PRILALIO.Controls.DevicesUI
             if (_PRILALIO.ExtenderCount != extcount)
             {
                 _PRILALIO.ExtenderCount = extcount;
+                wasDirty = true;
             }
 
             // Each ScheduleDetailUI found in the list is paired by index with the item at the same
@@ -452,8 +454,9 @@ namespace PRILALIO.Controls.DevicesUI
             }
 
             // The display-name writes made above are presentation only, so the dirty flag is
-            // cleared to keep opening the overview from marking the design as changed.
-            _PRILALIO.IsDirty = false;
+            // restored to its earlier state (or set by an extender-count change) to keep opening
+            // the overview from marking the design as changed.
+            _PRILALIO.IsDirty = wasDirty;
         }
         #endregion Device
 
