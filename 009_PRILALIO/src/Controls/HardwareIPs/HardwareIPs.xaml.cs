@@ -591,9 +591,9 @@ namespace PRILALIO.Controls.HardwareIPs
             else
             {
                 // When the server returns nothing, a new empty list replaces the old one;
-                // _AllDevices stays null, so a later edit that returns an old address would fail
-                // in AddDevicetoAvailable.
+                // _AllDevices is set to an empty list, so a later edit returns no old address.
                 _AvailableDevices = new ObservableCollection<PRILALIO.Device>();
+                _AllDevices = new ObservableCollection<Device>();
             }
 
             // Each device type present in the project adds a blank entry with empty IP, which is
