@@ -196,8 +196,8 @@ namespace PRILALIO.Controls.MessagesUI
         }
 
         /// <summary>
-        /// Rebuilds IsLoaded for every entry from the server list. Unlike the constructor this
-        /// compares LibraryName against the raw entries without stripping paths and can set
+        /// Rebuilds IsLoaded for every entry from the server list. Like the constructor this
+        /// compares LibraryName against the file-name part of each entry, but it can set
         /// IsLoaded to false. With no connected server the earlier _ServerFiles is reused.
         /// </summary>
         private void UpdateLoadedFiles()
@@ -213,7 +213,7 @@ namespace PRILALIO.Controls.MessagesUI
             }
             foreach (AudioFile item in _AudioFiles)
             {
-                if (_ServerFiles.Contains(item.LibraryName))
+                if (_ServerFiles.Any(f => Path.GetFileName(f) == item.LibraryName))
                     item.IsLoaded = true;
                 else
                     item.IsLoaded = false;
@@ -387,8 +387,8 @@ namespace PRILALIO.Controls.MessagesUI
         
 
         /// <summary>
-        /// Raised from the player; only the pending new file takes the length, so previewing an
-        /// existing file writes into _NewAudioFile if it is still set.
+        /// Raised from the player; only the pending new file takes the length, and previewing an
+        /// existing file clears _NewAudioFile first.
         /// </summary>
         void _AP_MediaOpenedEvent(object sender, System.EventArgs e)
         {
@@ -475,6 +475,7 @@ namespace PRILALIO.Controls.MessagesUI
                 String FilePath = _AudioFiles[listViewAudioFiles.SelectedIndex].FileName;
                 if (File.Exists(FilePath))
                 {
+                    _NewAudioFile = null;
                     if (_AP == null)
                     {
                         _AP = new AudioPlayer(FilePath);
@@ -540,8 +541,8 @@ namespace PRILALIO.Controls.MessagesUI
 
         /// <summary>
         /// Uploads the selected entry again. If the upload fails and the local file is gone, the
-        /// user may pick a new source. In that case the name sent is the display Name, not the
-        /// LibraryName, and a second failure gives no message.
+        /// user may pick a new source. In that case the file is read again from the picked path and
+        /// sent under its LibraryName, and a second failure gives no message.
         /// </summary>
         private void ButtonLoad_Click(object sender, RoutedEventArgs e)
         {
@@ -613,9 +614,9 @@ namespace PRILALIO.Controls.MessagesUI
                                         try
                                         {
                                             Mouse.OverrideCursor = Cursors.Wait;
+                                            file = new DataFile(_AudioFile.FileName, _AudioFile.LibraryName);
                                             file.isChime = _IsChime;
                                             file.AudioFile = _AudioFile;
-                                            file.FileName = _AudioFile.Name;
                                             bool FileAdded = PRILALIO.Networking.PRILALIOSocketClient.AddAudioFile(_Data.ConnectedServer, _Log, file);
 
                                             if (FileAdded)
