@@ -108,6 +108,7 @@ namespace PRILALIO.Controls.PagingStationUI
 
                 _PRILALIO.PagingStations.Add(pagingStation);               
                 _LOG.addInfoLogEvent("Log_Paging_Station_Added");
+                _PRILALIO.IsDirty = true;
 
                 listViewPagingStations.SelectedIndex = _PRILALIO.PagingStations.Count - 1;
                 txtPagingStationName.Focus();
