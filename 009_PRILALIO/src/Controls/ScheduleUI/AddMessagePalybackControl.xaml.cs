@@ -164,12 +164,20 @@ namespace PRILALIO.Controls.ScheduleUI
             _ScheduleAction.AudioFileName = ((AudioFile)radComboAudioFiles.SelectedItem).FileName;
             _ScheduleAction.AudioFileID = ((AudioFile)radComboAudioFiles.SelectedItem).ID;
 
+            if (_AP != null)
+            {
+                _AP.MediaOpenedEvent -= new AudioPlayer.MediaOpenedEventHandler(_AP_MediaOpenedEvent);
+                _AP.MediaEndedEventBubble -= new AudioPlayer.MediaEndedEventBubbleHandler(_AP_MediaEndedEvent);
+                StopPlayback();
+                _AP = null;
+            }
+
             // Preview is offered only for files that are not system files; system files hide the
             // play button.
             if (_AudioFile.IsNotSystemFile)
             {
-                // A new player is made on every selection; the previous one is neither stopped nor
-                // disposed here.
+                // A new player is made on every selection; the previous one was stopped and
+                // disposed above.
                 _AP = new AudioPlayer(((AudioFile)radComboAudioFiles.SelectedItem).FileName);
                 _AP.MediaOpenedEvent += new AudioPlayer.MediaOpenedEventHandler(_AP_MediaOpenedEvent);
                 _AP.MediaEndedEventBubble += new AudioPlayer.MediaEndedEventBubbleHandler(_AP_MediaEndedEvent);
@@ -201,9 +209,14 @@ namespace PRILALIO.Controls.ScheduleUI
 
         private void _AP_MediaEndedEvent( object sender, EventArgs e)
         {
-            // When playback ends the player is disposed, yet _AP still refers to it for the next
+            // When playback ends the player is disposed and a fresh one is made for the next
             // Play click.
             StopPlayback();
+            _AP.MediaOpenedEvent -= new AudioPlayer.MediaOpenedEventHandler(_AP_MediaOpenedEvent);
+            _AP.MediaEndedEventBubble -= new AudioPlayer.MediaEndedEventBubbleHandler(_AP_MediaEndedEvent);
+            _AP = new AudioPlayer(_AudioFile.FileName);
+            _AP.MediaOpenedEvent += new AudioPlayer.MediaOpenedEventHandler(_AP_MediaOpenedEvent);
+            _AP.MediaEndedEventBubble += new AudioPlayer.MediaEndedEventBubbleHandler(_AP_MediaEndedEvent);
         }
 
         private void ActionDelaySec_LostFocus(object sender, RoutedEventArgs e)
@@ -234,13 +247,14 @@ namespace PRILALIO.Controls.ScheduleUI
         //////Prevent alpha characters from getting into Action Delay Sec////
         private void txtActionDelay_KeyDown(object sender, KeyEventArgs e)
         {
-            // Only the top-row and keypad digit keys are accepted. Backspace, Delete, arrows and
-            // Tab are blocked too, and pasted text is not filtered.
+            // Only the top-row and keypad digit keys, Backspace, Delete, arrows and Tab are
+            // accepted, and pasted text is not filtered.
             if (e.Key != Key.D0 && e.Key != Key.D1 && e.Key != Key.D2 && e.Key != Key.D3 && e.Key != Key.D4 &&
                 e.Key != Key.D5 && e.Key != Key.D6 && e.Key != Key.D7 && e.Key != Key.D8 && e.Key != Key.D9 &&
                 e.Key != Key.NumPad0 && e.Key != Key.NumPad1 && e.Key != Key.NumPad2 && e.Key != Key.NumPad3 &&
                 e.Key != Key.NumPad4 && e.Key != Key.NumPad5 && e.Key != Key.NumPad6 && e.Key != Key.NumPad7 &&
-                e.Key != Key.NumPad8 && e.Key != Key.NumPad9)
+                e.Key != Key.NumPad8 && e.Key != Key.NumPad9 && e.Key != Key.Back && e.Key != Key.Delete &&
+                e.Key != Key.Left && e.Key != Key.Right && e.Key != Key.Up && e.Key != Key.Down && e.Key != Key.Tab)
             {
                 e.Handled = true;
             }
