@@ -165,10 +165,11 @@ namespace PRILALIO.Controls.ScheduleUI
         {
             try
             {
-            // A cleared selection (index -1) leaves the detail panel showing the previously
-            // selected schedule.
+            // A cleared selection (index -1) clears the schedule shown in the detail panel.
             if (lvSchedules.SelectedIndex > -1)
                 ScheduleDetailUI.Schedule = lvSchedules.SelectedItem as Schedule;
+            else
+                ScheduleDetailUI.Schedule = null;
             }
             catch
             {
