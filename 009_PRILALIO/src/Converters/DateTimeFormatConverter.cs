@@ -27,9 +27,9 @@ namespace PRILALIO.Converters
         {
             string strDate = (string)value;
             DateTime dtDate;
-            // Parsing uses the current thread culture, not the fixed format above, so "03/07/2024"
-            // can read back as 3 July; unparseable text returns null.
-            if (DateTime.TryParse(strDate, out dtDate))
+            // Parsing uses the same month/day/year order as Convert, so "03/07/2024" and "3/7/2024"
+            // read back as 7 March; unparseable text returns null.
+            if (DateTime.TryParseExact(strDate, "M/d/yyyy", CultureInfo.CurrentCulture, DateTimeStyles.None, out dtDate))
                 return dtDate;
             else
                 return null;
