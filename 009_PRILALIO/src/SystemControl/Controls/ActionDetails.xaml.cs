@@ -7,10 +7,15 @@ namespace PRILALIO.SystemControl.Controls
     public partial class ActionDetails : UserControl
     {
         /// <summary>
-        /// No metadata, so Action defaults to null and setting it runs no callback.
+        /// Action defaults to null; setting it updates the control's DataContext.
         /// </summary>
         public static readonly DependencyProperty ActionProperty =
-            DependencyProperty.Register("Action", typeof(ScheduleAction), typeof(ActionDetails), null);
+            DependencyProperty.Register("Action", typeof(ScheduleAction), typeof(ActionDetails), new PropertyMetadata(null, OnActionChanged));
+
+        private static void OnActionChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((ActionDetails)d).DataContext = e.NewValue;
+        }
 
         public ActionDetails()
         {
