@@ -30,6 +30,7 @@ namespace PRILALIO.SystemControl.Controls
         private EventTypes? _EventTypes;
         private MainData _MainData;
         private List<LogEvent> _Events = new List<LogEvent>();
+        private bool _PurgeDetached;
 
         public EventLogUI()
         {
@@ -68,8 +69,9 @@ namespace PRILALIO.SystemControl.Controls
             // this sort again after replacing the source.
             gridLogs.SortDescriptors.Add(new Telerik.Windows.Data.SortDescriptor { Member = "TimeStamp", SortDirection = System.ComponentModel.ListSortDirection.Descending });
             // This subscribes to the shared event log's purge notice so the grid is rebuilt once
-            // events are removed. It is never unsubscribed here.
+            // events are removed. It is dropped while the control is unloaded and taken again when it is loaded.
             MainWindow._el.PurgeLogEvent += new EventLogTree.PurgeLogDelegate(PurgeEvents);
+            this.Unloaded += EventLogUI_Unloaded;
             gridLogs.ClipboardCopyMode = GridViewClipboardCopyMode.Cells | GridViewClipboardCopyMode.Header;
         }
 
@@ -161,19 +163,26 @@ namespace PRILALIO.SystemControl.Controls
                         // Column 1 is hidden only while the export runs, so it is left out of the
                         // CSV file.
                         this.gridLogs.Columns[1].IsVisible = false;
-                        gridLogs.Export(stream, new GridViewExportOptions
+                        try
                         {
-                            Format = ExportFormat.Csv,
-                            ShowColumnHeaders = true,
-                            ShowColumnFooters = true,
-                            ShowGroupFooters = false
-                        });
-                        this.gridLogs.Columns[1].IsVisible = true;
+                            gridLogs.Export(stream, new GridViewExportOptions
+                            {
+                                Format = ExportFormat.Csv,
+                                ShowColumnHeaders = true,
+                                ShowColumnFooters = true,
+                                ShowGroupFooters = false
+                            });
+                        }
+                        finally
+                        {
+                            this.gridLogs.Columns[1].IsVisible = true;
+                        }
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                System.Windows.MessageBox.Show(ex.Message);
             }
         }
 
@@ -244,7 +253,20 @@ namespace PRILALIO.SystemControl.Controls
         }
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            if (_PurgeDetached)
+            {
+                _PurgeDetached = false;
+                MainWindow._el.PurgeLogEvent += new EventLogTree.PurgeLogDelegate(PurgeEvents);
+            }
+        }
 
+        private void EventLogUI_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (!_PurgeDetached)
+            {
+                MainWindow._el.PurgeLogEvent -= new EventLogTree.PurgeLogDelegate(PurgeEvents);
+                _PurgeDetached = true;
+            }
         }
     }
 
