@@ -463,10 +463,9 @@ namespace PRILALIO.SystemControl.Controls
             {
                 try
                 {
-                    _SelectedIndex = index;
-                    if ( _Status[_SelectedIndex].CanPing )
+                    if ( _Status[index].CanPing )
                     {
-                        PingTest( _Status[_SelectedIndex] );
+                        PingTest( _Status[index] );
                     }
                 }
                 catch ( System.Threading.ThreadAbortException )
@@ -907,7 +906,8 @@ namespace PRILALIO.SystemControl.Controls
             try
             {
                 bool receivedHeardAudio;
-                ZoneStatus status = _ZoneStatus[_ZoneIndex];
+                int zoneIndex = _ZoneIndex;
+                ZoneStatus status = _ZoneStatus[zoneIndex];
 
                 AudioFile audioFile = _PRILALIO.GetAudioFile( status.AudioFileID );
                 DateTime started = DateTime.Now;
@@ -921,7 +921,7 @@ namespace PRILALIO.SystemControl.Controls
                 {
                     // The server and devices are polled every _SleepTime (250 ms).
                     Thread.Sleep( _SleepTime );
-                    bool? pcHeardAudio = PRILALIOSocketClient.GetPCHeardAudioValue( _MainData.ConnectedServer, _LOG, _PRILALIO.Zones[_ZoneIndex] );
+                    bool? pcHeardAudio = PRILALIOSocketClient.GetPCHeardAudioValue( _MainData.ConnectedServer, _LOG, _PRILALIO.Zones[zoneIndex] );
                     if ( pcHeardAudio != null )
                     {
                         // The PC result works the same way: true always wins, and false only
