@@ -790,7 +790,7 @@ namespace PRILALIO.SystemControl.Controls
                             // Without CT16s, each amplifier takes eight channels. The integer
                             // division already truncates, so Ceiling has nothing to round. For
                             // example, index 17 gives "Amp 3" and output 2.
-                            _Data.Add(new DeviceConnection((ao.ChannelIndex + 1).ToString(), "PDP-BOB " + ao.BobIndex, ao.BobChannel.ToString(), ao.BobIndex.ToString(), "Amp " + (Math.Ceiling(double.Parse((ao.ChannelIndex / 8).ToString())) + 1).ToString(), (ao.ChannelIndex % 16 + 1).ToString(), "Primary"));
+                            _Data.Add(new DeviceConnection((ao.ChannelIndex + 1).ToString(), "PDP-BOB " + ao.BobIndex, ao.BobChannel.ToString(), ao.BobIndex.ToString(), "Amp " + (Math.Ceiling(double.Parse((ao.ChannelIndex / 8).ToString())) + 1).ToString(), (ao.ChannelIndex % 8 + 1).ToString(), "Primary"));
                         }
                         else
                         {
