@@ -169,12 +169,10 @@ namespace PRILALIO.SystemControl.Windows
                     {
                         if (!_PRILALIO.Mode_8_1)
                         {
-                            // In this mode stNum is advanced twice per channel, and each wrap past
-                            // 2 moves to the next hub after the primary amplifiers.
-                            stNum++;
-                            if (stNum > 2)
+                            // In this mode stNum alternates 1 and 2 per channel, and each return
+                            // to 1 moves to the next hub after the primary amplifiers.
+                            if (stNum == 1 && i > PreChannelTotal)
                             {
-                                stNum = 1;
                                 HubNumber++;
                             }
 
