@@ -547,7 +547,7 @@ namespace PRILALIO.Windows
                 // Outputs.Count are skipped.
                 ampIndex = Convert.ToInt32(Math.Ceiling((channel + 1) / 2f));
                 ampChannel++;
-                if (ampChannel > 2)
+                if (ampChannel > 2 && _PRILALIO.Mode_8_1)
                     ampChannel = 1;
                 outputIndex = channel;
                 if (!_PRILALIO.Mode_8_1)
@@ -785,8 +785,10 @@ namespace PRILALIO.Windows
                         case 0:
                             if (string.IsNullOrEmpty(txtProjectName.Text))
                             {
+                                CultureInfo previousUICulture = Thread.CurrentThread.CurrentUICulture;
                                 Thread.CurrentThread.CurrentUICulture = new CultureInfo("zh-CHS");
                                 MessageBox.Show(this, UITextLookupConverter.GetText("Wizard_S1_ProjectNameRequired"), UITextLookupConverter.GetText("Wizard_S1_ProjectNameRequiredTitle"), MessageBoxButton.OK, MessageBoxImage.Hand);
+                                Thread.CurrentThread.CurrentUICulture = previousUICulture;
                                 txtProjectName.Focus();
                                 return;
                             }
