@@ -20,6 +20,7 @@ namespace PRILALIO
 
         Queue<byte[]> _waitingBytes;
         object _bytesLock = new object();
+        object _clientLock = new object();
         Thread _byteSender;
 
         string _ip;
@@ -100,17 +101,27 @@ namespace PRILALIO
         public bool SendWithAsynRecieveForGPZReset(byte[] data, int gpzIndex, int zoneIndex)
         {
             AsyncCallback recieveCallback = null;
+            TcpClient client = null;
+            NetworkStream stream = null;
             try
             {
-                // Connects on first use. It also reconnects after Close has reset _client to null.
-                if (_client == null)
+                // Each call takes its own connection, so a later call never shares a stream
+                // with a read that is still pending.
+                lock (_clientLock)
                 {
-                    Connect();
+                    if (_client == null)
+                    {
+                        Connect();
+                    }
+                    client = _client;
+                    stream = _stream;
+                    _client = null;
+                    _stream = null;
                 }
-                if (_client.Connected)
+                if (client.Connected)
                 {
-                    _stream.Write(data, 0, data.Length);
-                    _stream.Flush();
+                    stream.Write(data, 0, data.Length);
+                    stream.Flush();
 
                     if (recieveCallback == null)
                     {
@@ -125,7 +136,7 @@ namespace PRILALIO
                                     while (listening)
                                     {
                                         //On recieving the response check for a MultiSVGetEvent which will contain the zone state
-                                        _stream.EndRead(ar);
+                                        stream.EndRead(ar);
                                         EvdeRex.HiQNet.Core.HiQNetMessage core = new EvdeRex.HiQNet.Core.HiQNetMessage(state.Buffer);
                                         if (core.MessageId.Value == 259)
                                         {
@@ -156,6 +167,7 @@ namespace PRILALIO
                                 {
                                     // The connection is dropped after the reply, so the next reset
                                     // call reconnects through Connect.
+                                    client.Close();
                                     this.Close();
                                 }
                             }
@@ -169,7 +181,7 @@ namespace PRILALIO
                     AsyncCallback callback = recieveCallback;
                     ReceiveState objState = new ReceiveState();
 
-                    _stream.BeginRead(objState.Buffer, 0, objState.Buffer.Length, callback, (object)objState);
+                    stream.BeginRead(objState.Buffer, 0, objState.Buffer.Length, callback, (object)objState);
                     // True only means the read was started. The zone state arrives later through
                     // the event.
                     return true;
@@ -179,6 +191,10 @@ namespace PRILALIO
             {
                 // Any failure while connecting or writing closes the connection, and the method
                 // returns false.
+                if (client != null)
+                {
+                    client.Close();
+                }
                 Close();
             }
             return false;
@@ -199,10 +215,13 @@ namespace PRILALIO
         /// </summary>
         private void Close()
         {
-            if (_client != null)
+            lock (_clientLock)
             {
-                _client.Close();
-                _client = null;
+                if (_client != null)
+                {
+                    _client.Close();
+                    _client = null;
+                }
             }
             if (_asyncTimeout != null)
             {
