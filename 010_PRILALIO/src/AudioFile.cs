@@ -389,7 +389,7 @@ namespace PRILALIO
             }
 
             // check if the name already exists
-            if (audiofiles.Count(z => z.Name.ToUpper() == this.Name.ToUpper()) != 0)
+            if (this.Name != null && audiofiles.Count(z => z.Name != null && z.Name.ToUpper() == this.Name.ToUpper()) != 0)
             {
                 // set the valid response to false
                 retVal.IsValid = false;
