@@ -264,6 +264,8 @@ namespace Tests
                     Assert.Equal("000102030203", changes[0].HiQNetAddress);
                     Assert.Equal("0000002a", changes[0].Data);
                 }
+                // The device closing its end ends the connection.
+                Assert.True(Wait.Until(() => !connection.Connected));
             }
             finally
             {

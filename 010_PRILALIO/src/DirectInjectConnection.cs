@@ -165,6 +165,13 @@ namespace PRILALIO
                     stream = m_tcpClient.GetStream();
                     //finish reading from the stream
                     int size = stream.EndRead(ar);
+                    if (size == 0)
+                    {
+                        //remote side closed the connection
+                        stream = null;
+                        Disconnect();
+                        return;
+                    }
 
                     //handle combined messages
                     List<HiQNetDICommand> commands = HiQNetUtilities.SplitMessages(state.Buffer, size);
