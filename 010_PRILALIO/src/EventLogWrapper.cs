@@ -30,8 +30,8 @@ namespace PRILALIO
         public void Log(Exception exception, string template, params object[] values)
         {
             // The exception message is appended directly to the template with no separator.
-            // TargetSite can be null for some exceptions, which would throw here.
-            _log.addErrorLogEvent(template + exception.Message, exception.StackTrace, exception.TargetSite.Name);
+            // TargetSite can be null for some exceptions, in which case an empty source is logged.
+            _log.addErrorLogEvent(template + exception.Message, exception.StackTrace, exception.TargetSite != null ? exception.TargetSite.Name : string.Empty);
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace PRILALIO
         /// <param name="exception">The thrown exception.</param>
         public void Log(Exception exception)
         {
-            _log.addErrorLogEvent(exception.Message, exception.StackTrace, exception.TargetSite.Name);
+            _log.addErrorLogEvent(exception.Message, exception.StackTrace, exception.TargetSite != null ? exception.TargetSite.Name : string.Empty);
         }
 
         /// <summary>
