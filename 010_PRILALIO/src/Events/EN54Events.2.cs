@@ -279,8 +279,8 @@ namespace PRILALIO.Events
 
         public override string ToString()
         {
-            // The text always says disabled, even when Disabled is false.
-            return string.Format("GPZ {0} zone {1} is disabled", this.GPZIndex, this.GPZZoneIndex);
+            // The text says disabled or enabled according to Disabled.
+            return string.Format("GPZ {0} zone {1} is {2}", this.GPZIndex, this.GPZZoneIndex, this.Disabled ? "disabled" : "enabled");
         }
     }
 
