@@ -746,10 +746,13 @@ namespace PRILALIO
             }
             else
             {
-                // This branch reads DisabledDisplay outside _displayLock, unlike the other branch.
-                foreach (PRILALIO.GPZDisplayInfo disp in this.DisabledDisplay.Values)
+                // This branch reads DisabledDisplay under _displayLock, like the other branch.
+                lock (this._displayLock)
                 {
-                    result.Add(disp);
+                    foreach (PRILALIO.GPZDisplayInfo disp in this.DisabledDisplay.Values)
+                    {
+                        result.Add(disp);
+                    }
                 }
             }
 
