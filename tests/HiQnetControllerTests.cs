@@ -224,6 +224,13 @@ namespace Tests
                     var set = device.WaitFor(m => m.Payload is MultiSVSet && m.DestinationAddress.Value == "004202000052");
                     Assert.NotNull(set);
                     Assert.Equal(0, ((MultiSVSet)set.Payload).StateVariables.Single().GetValue<LONG>().Value);
+
+                    // The caller's lists stay as they were.
+                    var outputs = new List<int> { 1 };
+                    var values = new List<int> { 1 };
+                    HQ.Instance.SetControlOutputs(HiQnetDevicePeer.IP, outputs, values);
+                    Assert.Equal(new[] { 1 }, outputs);
+                    Assert.Equal(new[] { 1 }, values);
                 }
                 finally
                 {

@@ -650,6 +650,7 @@ namespace PRILALIO
         {
             string HexObjectID = string.Format("{0:X4}", ControlInputOutputControl);
             List<HiQDataTypeEnum> DataTypeIDs = new List<HiQDataTypeEnum>();
+            Outputs = new List<int>(Outputs);
             for (int i = 0; i < Outputs.Count; i++)
             {
                 DataTypeIDs.Add(HiQDataTypeEnum.UBYTE);
@@ -920,9 +921,10 @@ namespace PRILALIO
                 _Log = log;
 
                 int retryCount = 0;
+                bool connected = false;
                 while (retryCount < 10)
                 {
-                    bool connected = true;
+                    connected = true;
                     retryCount += 1;
                     try
                     {
@@ -946,6 +948,11 @@ namespace PRILALIO
                     {
                         break;
                     }
+                }
+
+                if (!connected)
+                {
+                    throw new Exception("UDP receiver could not be started");
                 }
 
                 //broadcast disco info
@@ -1418,6 +1425,9 @@ namespace PRILALIO
             {
                 return false;
             }
+            parameterids = new List<int>(parameterids);
+            values = new List<int>(values);
+            datatypeids = datatypeids == null ? null : new List<HiQDataTypeEnum>(datatypeids);
             List<string> Values = new List<string>();
             for (int i = 0; i < parameterids.Count; i++)
             {
@@ -2219,6 +2229,17 @@ namespace PRILALIO
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                try
+                {
+                    if (_Running && ar.AsyncState is UdpState)
+                    {
+                        ((UdpState)ar.AsyncState).u.BeginReceive(new AsyncCallback(ReceiveCallback), ar.AsyncState);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex.Message);
+                }
             }
         }
 
@@ -2250,9 +2271,6 @@ namespace PRILALIO
             catch (ThreadInterruptedException)
             {
                 return;
-            }
-            catch
-            {
             }
         }
 
