@@ -48,12 +48,14 @@ namespace Tests
             design.Zones.Add(hall);
             design.Schedules.Add(new Schedule("MORNING") { ScheduleActions = { design.Schedules[0].ScheduleActions[0] } });
             design.AudioFiles.Add(new AudioFile("welcome") { FileName = "w.wav", FileExtension = ".wav" });
+            design.PagingStations.Add(new PagingStation());
 
             var validation = design.Validate();
             Assert.False(validation.IsValid);
             Assert.Contains("Zone_Output_Is_Required|Hall", validation.Errors);
             Assert.Contains("Schedule_Need_Unique_Schedule_Name", validation.Errors);
             Assert.Contains("AudioFile_Error_Need_Unique_File_Name", validation.Errors);
+            Assert.Contains("PSUIAdd_NameRequired", validation.Errors);
         }
 
         [Fact]

@@ -284,6 +284,7 @@ namespace PRILALIO
                 if (value != _PTTTimeoutIndex)
                 {
                     _PTTTimeoutIndex = value;
+                    this.IsDirty = true;
                     OnPropertyChanged("PTTTimeoutIndex");
                     OnPropertyChanged("PTTTimeout");
                 }
@@ -319,7 +320,7 @@ namespace PRILALIO
             {
                 // Uses > 1 because this station is counted in PSs too. The comparison ignores
                 // case, so "Lobby" and "LOBBY" clash.
-                if (PSs.Count(PS => PS.Name.ToUpper() == this.Name.ToUpper()) > 1)
+                if (PSs.Count(PS => PS.Name != null && PS.Name.ToUpper() == this.Name.ToUpper()) > 1)
                 {
                     validation.IsValid = false;
                     validation.Errors.Add("PSUIAdd_NameUnique");
