@@ -107,13 +107,15 @@ namespace PRILALIO.Controls.ScheduleUI
         }
 
         /// <summary>
-        /// Only top-row and keypad digit keys get through. Every other key is marked handled, so
-        /// the box only takes digits from the keyboard.
+        /// Only top-row and keypad digit keys, Backspace, Delete, arrows and Tab get through. Every
+        /// other key is marked handled, so the box only takes digits from the keyboard.
         /// </summary>
         private void txtActionDelay_KeyDown(object sender, KeyEventArgs e)
         {
             bool isDigit = (e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9);
-            if (!isDigit)
+            bool isEditKey = e.Key == Key.Back || e.Key == Key.Delete || e.Key == Key.Left || e.Key == Key.Right ||
+                e.Key == Key.Up || e.Key == Key.Down || e.Key == Key.Tab;
+            if (!isDigit && !isEditKey)
             {
                 e.Handled = true;
             }

@@ -54,11 +54,13 @@ namespace PRILALIO.Controls.ScheduleUI
         }
 
         /// <summary>
-        /// The delay box takes digits only.
+        /// The delay box takes digits and the editing keys only.
         /// </summary>
         private void txtActionDelay_KeyDown(object sender, KeyEventArgs e)
         {
-            e.Handled = !((e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9));
+            e.Handled = !((e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9) ||
+                e.Key == Key.Back || e.Key == Key.Delete || e.Key == Key.Left || e.Key == Key.Right ||
+                e.Key == Key.Up || e.Key == Key.Down || e.Key == Key.Tab);
         }
     }
 }

@@ -111,14 +111,15 @@ namespace PRILALIO.Controls.ScheduleUI
 
         private void txtActionDelay_KeyDown(object sender, KeyEventArgs e)
         {
-            // Only top-row and keypad digits get through KeyDown. Pasted text and keys that
-            // KeyDown never sees are not filtered, so the value can still hold non-digits or be
-            // empty.
+            // Only top-row and keypad digits, Backspace, Delete, arrows and Tab get through KeyDown.
+            // Pasted text and keys that KeyDown never sees are not filtered, so the value can still
+            // hold non-digits or be empty.
             if ((e.Key != Key.D0) && (e.Key != Key.D1) && (e.Key != Key.D2) && (e.Key != Key.D3) && (e.Key != Key.D4) &&
                     (e.Key != Key.D5) && (e.Key != Key.D6) && (e.Key != Key.D7) && (e.Key != Key.D8) && (e.Key != Key.D9) &&
                     (e.Key != Key.NumPad0) && (e.Key != Key.NumPad1) && (e.Key != Key.NumPad2) && (e.Key != Key.NumPad3) &&
                     (e.Key != Key.NumPad4) && (e.Key != Key.NumPad5) && (e.Key != Key.NumPad6) && (e.Key != Key.NumPad7) &&
-                    (e.Key != Key.NumPad8) && (e.Key != Key.NumPad9))
+                    (e.Key != Key.NumPad8) && (e.Key != Key.NumPad9) && (e.Key != Key.Back) && (e.Key != Key.Delete) &&
+                    (e.Key != Key.Left) && (e.Key != Key.Right) && (e.Key != Key.Up) && (e.Key != Key.Down) && (e.Key != Key.Tab))
             {
                 e.Handled = true;
             }
