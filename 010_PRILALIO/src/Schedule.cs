@@ -617,9 +617,8 @@ namespace PRILALIO {
 
             if (Mode == "Add") {
                 // Case-insensitive name match via ToUpper. This schedule is assumed not to be in
-                // the list yet, so any match is a duplicate. It throws if this Name or any listed
-                // Name is null, even after the required-name error has been added.
-                if (schedules.Count(z => z.Name.ToUpper() == this.Name.ToUpper()) != 0) {
+                // the list yet, so any match is a duplicate. A null name matches nothing.
+                if (this.Name != null && schedules.Count(z => z.Name != null && z.Name.ToUpper() == this.Name.ToUpper()) != 0) {
                     validation.IsValid = false;
                     validation.Errors.Add("Schedule_Need_Unique_Schedule_Name");
                 }
@@ -632,7 +631,7 @@ namespace PRILALIO {
             else if (Mode == "Edit") {
                 // During an edit, the schedule's own entry has the same ID, so it is excluded from
                 // the count.
-                if (schedules.Count(z => z.Name.ToUpper() == this.Name.ToUpper() && z.ID != this.ID) != 0) {
+                if (this.Name != null && schedules.Count(z => z.Name != null && z.Name.ToUpper() == this.Name.ToUpper() && z.ID != this.ID) != 0) {
                     // can't have the same name but different ID
                     validation.IsValid = false;
                     validation.Errors.Add("Schedule_Need_Unique_Schedule_Name");
