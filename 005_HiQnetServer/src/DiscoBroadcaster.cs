@@ -82,7 +82,7 @@ namespace HiQnetServer
                 {
                     byte[] buffer = disco.GetBytes();
                     UdpClient client = new UdpClient();
-                    IPEndPoint ep = new IPEndPoint(IPAddress.Parse(ip), 3804);
+                    IPEndPoint ep = new IPEndPoint(IPAddress.Parse(ip), HiQNetConstants.HiQNetStandardPort);
                     client.Send(buffer, buffer.Length, ep);
                     client.Close();
                 }

@@ -234,7 +234,7 @@ namespace HiQnetServer
             }
 
             // The port is checked only with discovery, because only then is 3804 bound here.
-            if (disco && this.PortInUse(3804))
+            if (disco && this.PortInUse(HiQNetConstants.HiQNetStandardPort))
             {
                 throw new HiQnetPortUnavailableException();
             }
@@ -306,7 +306,7 @@ namespace HiQnetServer
 
         public bool IsHiQnetStandardPortAvailable()
         {
-            return !PortInUse(3804);
+            return !PortInUse(HiQNetConstants.HiQNetStandardPort);
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace HiQnetServer
 
         private void ListenerThread()
         {
-            _listener = new TcpListener(IPAddress.Any, 3804);
+            _listener = new TcpListener(IPAddress.Any, HiQNetConstants.HiQNetStandardPort);
             _listener.Start();
             while (true)
             {

@@ -51,7 +51,7 @@ namespace HiQnetServer
 
             try
             {
-                IPEndPoint ep = new IPEndPoint(IPAddress.Any, 3804);
+                IPEndPoint ep = new IPEndPoint(IPAddress.Any, HiQNetConstants.HiQNetStandardPort);
                 _client = new UdpClient(ep);
 
                 UdpState s = new UdpState();

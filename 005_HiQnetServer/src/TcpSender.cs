@@ -28,7 +28,7 @@ namespace HiQnetServer
         {
 
             // Connection failures throw out of this method instead of returning false.
-            using (var client = new TcpClient(ip, 3804))
+            using (var client = new TcpClient(ip, HiQNetConstants.HiQNetStandardPort))
             {
                 using (NetworkStream stream = client.GetStream())
                 {

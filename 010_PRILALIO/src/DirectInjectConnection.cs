@@ -221,7 +221,7 @@ namespace PRILALIO
 
                 m_tcpClient = new TcpClient();
 
-                IAsyncResult result = m_tcpClient.BeginConnect(_ip, 1023, null, null);
+                IAsyncResult result = m_tcpClient.BeginConnect(_ip, HiQNetConstants.HiQNetDirectInjectPort, null, null);
                 //helps with the timeout problem on connections
                 //the timeout exception was thrown automatically by the tcpclient, now it is handler userland
                 _connectDone = result.AsyncWaitHandle as ManualResetEvent;

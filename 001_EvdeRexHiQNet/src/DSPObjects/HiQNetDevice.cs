@@ -180,7 +180,7 @@ namespace EvdeRex.HiQNet.DSPObjects
                 _connection = new TcpClient();
 
                 // HiQnet TCP port 3804. IPAddress may be any host string that TcpClient accepts.
-                IAsyncResult iAsyncResult = _connection.BeginConnect(IPAddress, 3804, null, null);
+                IAsyncResult iAsyncResult = _connection.BeginConnect(IPAddress, HiQNetConstants.HiQNetStandardPort, null, null);
 
                 System.Threading.ManualResetEvent wait = (System.Threading.ManualResetEvent)iAsyncResult.AsyncWaitHandle;
 

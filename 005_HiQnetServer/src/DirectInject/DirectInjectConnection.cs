@@ -20,7 +20,7 @@ namespace HiQnetServer.DirectInject
         /// <param name="ip">The IP address of the device to connect to.</param>
         /// <param name="identifier">A unique identifier for this device connection.</param>
         public DirectInjectConnection(string ip, Guid identifier, ILogger logger)
-            : base(ip, 1023, logger)
+            : base(ip, HiQNetConstants.HiQNetDirectInjectPort, logger)
         {
             _identifier = identifier;
             // Wires incoming raw reads into Direct Inject parsing, so every received buffer goes

@@ -69,7 +69,7 @@ namespace HiQnetServer.Handlers
                 byte[] buffer = message.GetBytes();
                 // A new UdpClient is used for each send and closed right after it.
                 UdpClient client = new UdpClient();
-                IPEndPoint ep = new IPEndPoint(IPAddress.Parse(ip), 3804);
+                IPEndPoint ep = new IPEndPoint(IPAddress.Parse(ip), HiQNetConstants.HiQNetStandardPort);
                 client.Send(buffer, buffer.Length, ep);
                 client.Close();
             }

@@ -29,7 +29,7 @@ namespace HiQnetServer.Routing
         /// </summary>
         private string _ip;
 
-        private int _port = 3804;
+        private int _port = HiQNetConstants.HiQNetStandardPort;
         private HiQnetByteParser _parser;
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace HiQnetServer.Routing
         ///     So if the connection drops, we reestablish it
         /// </summary>
         public HiQnetDeviceConnection(HiQNetDevice server, HiQNetDevice destination, bool maintainConnection, ILogger logger)
-            : base(destination.IPAddress, 3804, logger)
+            : base(destination.IPAddress, HiQNetConstants.HiQNetStandardPort, logger)
         {
             _server = server;
             _destination = destination;

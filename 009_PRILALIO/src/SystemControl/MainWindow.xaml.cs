@@ -1641,7 +1641,7 @@ namespace PRILALIO.SystemControl
             try
             {
 
-                _UDPListener = new UDPListener(16001);
+                _UDPListener = new UDPListener(Constants.ServerUDPBroadcastPort);
                 _UDPListener.MessageReceived += new EventHandler<MessageReceivedEventArgs>(_UDPListener_MessageReceived);
                 _UDPListener.Start();
                 _LOG.addDebugLogEvent("Log_UDP_Listener_Started");
@@ -1934,7 +1934,7 @@ namespace PRILALIO.SystemControl
                             {
                                 if (_Servers.Values.Where(n => n.Name == IpEntry.HostName).Count() == 0)
                                 {
-                                    Server s = new Server(16002);
+                                    Server s = new Server(Constants.ServerTCPPort);
                                     s.Name = IpEntry.HostName;
                                     s.IP = temp[1];
                                     try
@@ -2009,7 +2009,7 @@ namespace PRILALIO.SystemControl
                     
                     if (_UDPListener == null)
                     {
-                        _UDPListener = new UDPListener(16001);
+                        _UDPListener = new UDPListener(Constants.ServerUDPBroadcastPort);
                         _UDPListener.MessageReceived += new EventHandler<MessageReceivedEventArgs>(_UDPListener_MessageReceived);
                         _UDPListener.Start();
                     }
@@ -2096,7 +2096,7 @@ namespace PRILALIO.SystemControl
                     Console.WriteLine("Network Available");
                     if (_UDPListener == null)
                     {
-                        _UDPListener = new UDPListener(16001);
+                        _UDPListener = new UDPListener(Constants.ServerUDPBroadcastPort);
                         _UDPListener.MessageReceived += new EventHandler<MessageReceivedEventArgs>(_UDPListener_MessageReceived);
                     }
 
