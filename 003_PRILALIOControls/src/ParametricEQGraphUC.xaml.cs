@@ -199,10 +199,10 @@ namespace PRILALIO.Controls
                   Ellipse sumOne = new Ellipse();
                   {
                      // One translucent black brush per dot, used for both stroke and fill.
-                     SolidColorBrush PinkSubmarine = new SolidColorBrush();
-                     PinkSubmarine.Color = Color.FromArgb(64, 0, 0, 0);
-                     sumOne.Stroke = PinkSubmarine;
-                     sumOne.Fill = PinkSubmarine;
+                     SolidColorBrush dotBrush = new SolidColorBrush();
+                     dotBrush.Color = Color.FromArgb(64, 0, 0, 0);
+                     sumOne.Stroke = dotBrush;
+                     sumOne.Fill = dotBrush;
                      sumOne.Width = 4;
                      sumOne.Height = 4;
 
@@ -637,10 +637,10 @@ namespace PRILALIO.Controls
                {
                   Ellipse sumOne = new Ellipse();
                   {
-                     SolidColorBrush PinkSubmarine = new SolidColorBrush();
-                     PinkSubmarine.Color = Color.FromArgb(64, 0, 0, 0);
-                     sumOne.Stroke = PinkSubmarine;
-                     sumOne.Fill = PinkSubmarine;
+                     SolidColorBrush dotBrush = new SolidColorBrush();
+                     dotBrush.Color = Color.FromArgb(64, 0, 0, 0);
+                     sumOne.Stroke = dotBrush;
+                     sumOne.Fill = dotBrush;
                      sumOne.Width = 4;
                      sumOne.Height = 4;
                      Canvas.Children.Add(sumOne);
