@@ -95,7 +95,7 @@ namespace HiQnetServer.Routing
         /// Counter for the session number we offer in our Hello; each Hello takes the current value
         /// and increments it, so the first is 1000.
         /// </summary>
-        private ushort _sesstionId = 1000;
+        private ushort _sessionId = 1000;
         private bool _logEvents;
 
         /// <summary>
@@ -213,8 +213,7 @@ namespace HiQnetServer.Routing
 
             // Each Hello takes a new session number from the counter, so reconnecting sends a
             // different one.
-            ushort sessionId = GetSessionId();
-            payload.SessionNumber = new UWORD(sessionId);
+            payload.SessionNumber = new UWORD(GetSessionId());
             payload.FlagMask = new UWORD("01FF".HexStringToByteArray());
 
             helloMessage.Payload = payload;
@@ -465,7 +464,7 @@ namespace HiQnetServer.Routing
 
         private ushort GetSessionId()
         {
-            return _sesstionId++;
+            return _sessionId++;
         }
 
         /// <summary>
