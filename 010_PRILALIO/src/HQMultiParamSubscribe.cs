@@ -29,7 +29,7 @@ namespace PRILALIO
             // The same address, rate and subscriber are applied to every subscription ID.
             foreach (string p in SubscriptionIDs)
             {
-                HQSubscripbeMultiParam subscribeMsg = new HQSubscripbeMultiParam(p, hiqnetaddress, SensorRate, subscriberAddress);
+                HQSubscribeMultiParam subscribeMsg = new HQSubscribeMultiParam(p, hiqnetaddress, SensorRate, subscriberAddress);
 
                 byte[] setMsgArray = subscribeMsg.ToByteArray();
                 foreach (byte b in setMsgArray)

@@ -9,11 +9,11 @@ namespace PRILALIO
     /// subscriber at hiqnetaddress wants, reported to its subscriberAddress every sensorRate ms.
     /// Sibling of HQSetMultiParam; 001's SubscriptionInformation writes the entry.
     /// </summary>
-    class HQSubscripbeMultiParam
+    class HQSubscribeMultiParam
     {
         private SubscriptionInformation _Subscription;
 
-        public HQSubscripbeMultiParam(string parameterId, string hiqnetaddress, int sensorRate, int subscriberAddress)
+        public HQSubscribeMultiParam(string parameterId, string hiqnetaddress, int sensorRate, int subscriberAddress)
         {
             _Subscription = new SubscriptionInformation
             {
