@@ -203,27 +203,27 @@ namespace PRILALIO.Controls.ScheduleUI
                         AddActionEMReset action = new AddActionEMReset(_PRILALIO, sa);
                         // Every editor type reports delay changes to the same handler. That
                         // handler recomputes the minimum interval and re-sorts the list.
-                        action.ActionDelay += new AddActionEMReset.ActionDelayDelegate(_addMessagePaybackControl_ActionDelay);
+                        action.ActionDelay += new AddActionEMReset.ActionDelayDelegate(_addMessagePlaybackControl_ActionDelay);
                         pnlActionsOnly.Children.Add(action);
                         break;
 					case ScheduleActionTypes.Playback:
-						AddMessagePalybackControl _addMessagePaybackControl = new AddMessagePalybackControl(_PRILALIO, sa, _Schedule.IsEmergency);
-						_addMessagePaybackControl.ActionDelay += new AddMessagePalybackControl.ActionDelayDelegate(_addMessagePaybackControl_ActionDelay);
-						pnlActionsOnly.Children.Add(_addMessagePaybackControl);
+						AddMessagePlaybackControl _addMessagePlaybackControl = new AddMessagePlaybackControl(_PRILALIO, sa, _Schedule.IsEmergency);
+						_addMessagePlaybackControl.ActionDelay += new AddMessagePlaybackControl.ActionDelayDelegate(_addMessagePlaybackControl_ActionDelay);
+						pnlActionsOnly.Children.Add(_addMessagePlaybackControl);
                         break;
                     case ScheduleActionTypes.Input:
                         AddActionInputControl input = new AddActionInputControl(_PRILALIO, sa);
-                        input.ActionDelay += new AddActionInputControl.ActionDelayDelegate(_addMessagePaybackControl_ActionDelay);
+                        input.ActionDelay += new AddActionInputControl.ActionDelayDelegate(_addMessagePlaybackControl_ActionDelay);
                         pnlActionsOnly.Children.Add(input);
                         break;
 					case ScheduleActionTypes.Volume:
 						AddActionVolumeControl _addActionVolumeControl = new AddActionVolumeControl(_PRILALIO, sa);
-						_addActionVolumeControl.ActionDelay += new AddActionVolumeControl.ActionDelayDelegate(_addMessagePaybackControl_ActionDelay);
+						_addActionVolumeControl.ActionDelay += new AddActionVolumeControl.ActionDelayDelegate(_addMessagePlaybackControl_ActionDelay);
 						pnlActionsOnly.Children.Add(_addActionVolumeControl);
 						break;
 					case ScheduleActionTypes.ControlOutput:
 						AddActionOutputControl _addActionOutputControl = new AddActionOutputControl(_PRILALIO, sa);
-						_addActionOutputControl.ActionDelay += new AddActionOutputControl.ActionDelayDelegate(_addMessagePaybackControl_ActionDelay);
+						_addActionOutputControl.ActionDelay += new AddActionOutputControl.ActionDelayDelegate(_addMessagePlaybackControl_ActionDelay);
 						pnlActionsOnly.Children.Add(_addActionOutputControl);
 						break;
 					
@@ -232,11 +232,11 @@ namespace PRILALIO.Controls.ScheduleUI
             
 		}
 		/// <summary>
-		/// Handles the ActionDelay event of the _addMessagePaybackControl control.
+		/// Handles the ActionDelay event of the _addMessagePlaybackControl control.
 		/// </summary>
 		/// <param name="sender">Source of the event.</param>
 		/// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
-		private void _addMessagePaybackControl_ActionDelay(object sender, EventArgs e)
+		private void _addMessagePlaybackControl_ActionDelay(object sender, EventArgs e)
 		{
             // The interval is recomputed before the list is re-sorted, so both reflect the new
             // delay.
@@ -413,7 +413,7 @@ namespace PRILALIO.Controls.ScheduleUI
 						_scheduleAction.ScheduleActionType = ScheduleActionTypes.Playback; 
 						_scheduleAction.Name = ScheduleActionTypes.Playback.ToString(); 
 
-                        AddMessagePalybackControl audiofile = new AddMessagePalybackControl(_PRILALIO, _scheduleAction, _Schedule.IsEmergency);
+                        AddMessagePlaybackControl audiofile = new AddMessagePlaybackControl(_PRILALIO, _scheduleAction, _Schedule.IsEmergency);
 						gridActions.Children.Add(audiofile);
 						break;
 					

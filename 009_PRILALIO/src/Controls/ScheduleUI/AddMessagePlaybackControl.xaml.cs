@@ -15,7 +15,7 @@ using PRILALIO.Converters;
 
 namespace PRILALIO.Controls.ScheduleUI
 {
-    public partial class AddMessagePalybackControl : UserControl
+    public partial class AddMessagePlaybackControl : UserControl
    { 
         private PRILALIOObject _PRILALIO;
         private ScheduleAction _ScheduleAction;
@@ -44,7 +44,7 @@ namespace PRILALIO.Controls.ScheduleUI
         /// </summary>
         public event ActionDelayDelegate ActionDelay;
         
-        public AddMessagePalybackControl()
+        public AddMessagePlaybackControl()
         {
             StyleManager.ApplicationTheme = new SummerTheme();
             this.InitializeComponent();
@@ -52,7 +52,7 @@ namespace PRILALIO.Controls.ScheduleUI
 
         
 
-        public AddMessagePalybackControl(PRILALIOObject prilalio, ScheduleAction scheduleaction, bool isEmergency)
+        public AddMessagePlaybackControl(PRILALIOObject prilalio, ScheduleAction scheduleaction, bool isEmergency)
         {
             StyleManager.ApplicationTheme = new SummerTheme();
            
