@@ -1425,9 +1425,6 @@ namespace PRILALIO
             {
                 return false;
             }
-            parameterids = new List<int>(parameterids);
-            values = new List<int>(values);
-            datatypeids = datatypeids == null ? null : new List<HiQDataTypeEnum>(datatypeids);
             List<string> Values = new List<string>();
             for (int i = 0; i < parameterids.Count; i++)
             {
@@ -1453,21 +1450,6 @@ namespace PRILALIO
             {
                 Values.Clear();
                 Values = null;
-            }
-            if (parameterids != null)
-            {
-                parameterids.Clear();
-                parameterids = null;
-            }
-            if (datatypeids != null)
-            {
-                datatypeids.Clear();
-                datatypeids = null;
-            }
-            if (values != null)
-            {
-                values.Clear();
-                values = null;
             }
             return SendBytes(ip, sendbytes);
         }
