@@ -99,6 +99,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ClearingADevicesIPLeavesTheDesignToBeSaved()
+        {
+            var design = BuildDesign();
+            design.Amplifiers.Add(new Amplifier("Amplifier 1", 1));
+            design.GPZs.Add(new GPZ("GPZ 1", 1));
+            var devices = new Action<string>[] { ip => design.PDXDSPs[0].IP = ip, ip => design.Amplifiers[0].IP = ip, ip => design.GPZs[0].IP = ip };
+            foreach (var setIP in devices)
+            {
+                setIP("127.0.0.1");
+                design.IsDirty = false;
+                setIP("");
+                Assert.True(design.IsDirty);
+            }
+        }
+
+        [Fact]
         public void TheDesignXmlListsZonesWithTheirOutputs()
         {
             string xml = BuildDesign().getXMLString();

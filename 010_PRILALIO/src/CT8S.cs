@@ -210,11 +210,11 @@ namespace PRILALIO
             {
                 if (value != _IP)
                 {
-                    _IP = value;
                     if (!string.IsNullOrEmpty(value) || !string.IsNullOrEmpty(_IP))
                     {
                         IsDirty = true;
                     }
+                    _IP = value;
                     OnPropertyChanged("IP");
                 }
             }

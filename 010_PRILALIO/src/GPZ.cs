@@ -246,14 +246,13 @@ namespace PRILALIO
             {
                 if (value != _IP)
                 {
-                    // The field is assigned before the emptiness check, so the second test reads
-                    // the new value and both tests look at the same string. An actual change
-                    // therefore always marks the panel dirty.
-                    _IP = value;
+                    // The check runs before the assignment, so both the old and new value are
+                    // tested, as for the heartbeat source address below.
                     if (!String.IsNullOrEmpty(value) || !String.IsNullOrEmpty(_IP))
                     {
                         IsDirty = true;
                     }
+                    _IP = value;
                     OnPropertyChanged("IP");
                 }
             }

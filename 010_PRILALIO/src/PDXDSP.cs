@@ -214,9 +214,9 @@ namespace PRILALIO
             {
                 if (value != _IP)
                 {
-                    _IP = value;
                     if (!string.IsNullOrEmpty((value)) || !string.IsNullOrEmpty((_IP)))
                         IsDirty = true;
+                    _IP = value;
                     OnPropertyChanged("IP");
                 }
             }
