@@ -2,6 +2,10 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Threading;
 using PRILALIO;
 using PRILALIO.Networking;
 using PRILALIOServer;
@@ -210,6 +214,45 @@ namespace Tests
             Assert.False(PRILALIOSocketClient.SendLicenseString(_server, _log, "<LicenseFile/>"));
             Assert.False(PRILALIOSocketClient.Licensed(_server, _log));
             Assert.Matches("^[0-9A-F]{4}(-[0-9A-F]{4}){3}$", PRILALIOSocketClient.GetProductKey(_server, _log));
+        }
+
+        [Fact]
+        public void AReplyThatArrivesInPartsIsReadWhole()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var server = new Server(((IPEndPoint)listener.LocalEndpoint).Port) { IP = "127.0.0.1" };
+            var reply = new Thread(() =>
+            {
+                try
+                {
+                    using (var client = listener.AcceptTcpClient())
+                    using (var stream = client.GetStream())
+                    using (var bytes = new MemoryStream())
+                    {
+                        var formatter = new BinaryFormatter();
+                        formatter.Deserialize(stream);
+                        formatter.Serialize(bytes, new CommandResponse { Response = ResponseTypes.Ok, Data = new Users() });
+                        stream.Write(bytes.ToArray(), 0, 100);
+                        Thread.Sleep(200);
+                        stream.Write(bytes.ToArray(), 100, (int)bytes.Length - 100);
+                    }
+                }
+                catch (Exception)
+                {
+                    // the client went away
+                }
+            }) { IsBackground = true };
+            reply.Start();
+            try
+            {
+                Assert.Equal("admin", PRILALIOSocketClient.GetUsers(server, _log).UserList.Single().Name);
+            }
+            finally
+            {
+                reply.Join(5000);
+                listener.Stop();
+            }
         }
 
         [Fact]

@@ -66,7 +66,7 @@ namespace PRILALIO.Networking
                                     using (MemoryStream memstr = new MemoryStream())
                                     {
                                         int byteCount = BUFFERSIZE;
-                                        while (byteCount == BUFFERSIZE)
+                                        while (byteCount > 0)
                                         {
                                             System.Threading.Thread.Sleep(BUFFERSLEEP);
                                             ns.Flush();
@@ -148,7 +148,7 @@ namespace PRILALIO.Networking
                                 {
                                     int byteCount = 6144;
                                     System.Threading.Thread.Sleep(150);
-                                    while (byteCount == 6144)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(10);
                                         ns.Flush();
@@ -234,7 +234,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -319,7 +319,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -404,7 +404,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -489,7 +489,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -572,7 +572,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -658,7 +658,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -743,7 +743,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -828,7 +828,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -913,7 +913,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -998,7 +998,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -1083,7 +1083,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -1166,7 +1166,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -1249,7 +1249,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -1339,7 +1339,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -1416,7 +1416,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -1501,7 +1501,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -1586,7 +1586,7 @@ namespace PRILALIO.Networking
                             using (MemoryStream memstr = new MemoryStream())
                             {
                                 int byteCount = BUFFERSIZE;
-                                while (byteCount == BUFFERSIZE)
+                                while (byteCount > 0)
                                 {
                                     System.Threading.Thread.Sleep(BUFFERSLEEP);
                                     ns.Flush();
@@ -1671,7 +1671,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -1755,7 +1755,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -1841,7 +1841,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -1926,7 +1926,7 @@ namespace PRILALIO.Networking
                             using (MemoryStream memstr = new MemoryStream())
                             {
                                 int byteCount = BUFFERSIZE;
-                                while (byteCount == BUFFERSIZE)
+                                while (byteCount > 0)
                                 {
                                     System.Threading.Thread.Sleep(BUFFERSLEEP);
                                     ns.Flush();
@@ -2013,7 +2013,7 @@ namespace PRILALIO.Networking
                             using (MemoryStream memstr = new MemoryStream())
                             {
                                 int byteCount = BUFFERSIZE;
-                                while (byteCount == BUFFERSIZE)
+                                while (byteCount > 0)
                                 {
                                     System.Threading.Thread.Sleep(BUFFERSLEEP);
                                     ns.Flush();
@@ -2100,7 +2100,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -2200,7 +2200,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -2285,7 +2285,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -2387,7 +2387,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -2474,7 +2474,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -2559,7 +2559,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -2658,7 +2658,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -2746,7 +2746,7 @@ namespace PRILALIO.Networking
                             using (MemoryStream memstr = new MemoryStream())
                             {
                                 int byteCount = BUFFERSIZE;
-                                while (byteCount == BUFFERSIZE)
+                                while (byteCount > 0)
                                 {
                                     System.Threading.Thread.Sleep(BUFFERSLEEP);
                                     ns.Flush();
@@ -2831,7 +2831,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -2916,7 +2916,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -3001,7 +3001,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -3086,7 +3086,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -3169,7 +3169,7 @@ namespace PRILALIO.Networking
                             using (MemoryStream memstr = new MemoryStream())
                             {
                                 int byteCount = BUFFERSIZE;
-                                while (byteCount == BUFFERSIZE)
+                                while (byteCount > 0)
                                 {
                                     System.Threading.Thread.Sleep(BUFFERSLEEP);
                                     ns.Flush();
@@ -3261,7 +3261,7 @@ namespace PRILALIO.Networking
                             using (MemoryStream memstr = new MemoryStream())
                             {
                                 int byteCount = BUFFERSIZE;
-                                while (byteCount == BUFFERSIZE)
+                                while (byteCount > 0)
                                 {
                                     System.Threading.Thread.Sleep(BUFFERSLEEP);
                                     ns.Flush();
@@ -3345,7 +3345,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
@@ -3430,7 +3430,7 @@ namespace PRILALIO.Networking
                             using (MemoryStream memstr = new MemoryStream())
                             {
                                 int byteCount = BUFFERSIZE;
-                                while (byteCount == BUFFERSIZE)
+                                while (byteCount > 0)
                                 {
                                     System.Threading.Thread.Sleep(BUFFERSLEEP);
                                     ns.Flush();
@@ -3514,7 +3514,7 @@ namespace PRILALIO.Networking
                                 using (MemoryStream memstr = new MemoryStream())
                                 {
                                     int byteCount = BUFFERSIZE;
-                                    while (byteCount == BUFFERSIZE)
+                                    while (byteCount > 0)
                                     {
                                         System.Threading.Thread.Sleep(BUFFERSLEEP);
                                         ns.Flush();
