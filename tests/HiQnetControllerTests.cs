@@ -270,6 +270,13 @@ namespace Tests
                     Assert.True(Wait.Until(() => changes.Count == 1));
                     Assert.Equal("000102030203", changes[0].HiQNetAddress);
                     Assert.Equal("0000002a", changes[0].Data);
+
+                    // A change that arrives in two reads is still read.
+                    device.GetStream().Write(change, 0, 4);
+                    System.Threading.Thread.Sleep(200);
+                    device.GetStream().Write(change, 4, change.Length - 4);
+                    Assert.True(Wait.Until(() => changes.Count == 2));
+                    Assert.Equal("0000002a", changes[1].Data);
                 }
                 // The device closing its end ends the connection.
                 Assert.True(Wait.Until(() => !connection.Connected));

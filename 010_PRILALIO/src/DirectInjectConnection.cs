@@ -58,6 +58,11 @@ namespace PRILALIO
             /// </summary>
             public byte[] Buffer = new byte[4096];
 
+            /// <summary>
+            /// The bytes of an unfinished frame, kept at the start of Buffer for the next read
+            /// </summary>
+            public int Pending;
+
             #endregion
         }
 
@@ -173,8 +178,15 @@ namespace PRILALIO
                         return;
                     }
 
-                    //handle combined messages
+                    //handle combined messages, after the unfinished frame of the last read
+                    size += state.Pending;
                     List<HiQNetDICommand> commands = HiQNetUtilities.SplitMessages(state.Buffer, size);
+
+                    //keep a frame that has not ended yet for the next read
+                    int start = Array.LastIndexOf(state.Buffer, HiQNetDirectInject.StartTransmission, size - 1);
+                    state.Pending = start > Array.LastIndexOf(state.Buffer, HiQNetDirectInject.EndTransmission, size - 1) && size - start < state.Buffer.Length ? size - start : 0;
+                    if (state.Pending > 0)
+                        Array.Copy(state.Buffer, start, state.Buffer, 0, state.Pending);
 
                     foreach (HiQNetDICommand cmd in commands)
                     {
@@ -198,7 +210,7 @@ namespace PRILALIO
                 {
                     //start listening to the connection again
                     if (stream != null)
-                        stream.BeginRead(state.Buffer, 0, state.Buffer.Length, new AsyncCallback(ProcessMessage), state);
+                        stream.BeginRead(state.Buffer, state.Pending, state.Buffer.Length - state.Pending, new AsyncCallback(ProcessMessage), state);
                 }
                 catch (Exception)
                 { }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using EvdeRex.Core.Interfaces;
 using EvdeRex.HiQNet.Core;
 using HiQnetServer.Events;
@@ -13,6 +14,7 @@ namespace HiQnetServer.DirectInject
     public class DirectInjectConnection : HiQnetServer.Routing.DeviceConnection
     {
         private Guid _identifier;
+        private byte[] _pending = new byte[0];
 
         /// <summary>
         /// Create a new device connection.
@@ -54,7 +56,11 @@ namespace HiQnetServer.DirectInject
             try
             {
                 // One read buffer may hold several Direct Inject commands; all of them are split
-                // out and handled in order.
+                // out and handled in order, after the unfinished frame of the last read. A frame
+                // that has not ended yet is kept for the next read.
+                data = _pending.Concat(data).ToArray();
+                int start = Array.LastIndexOf(data, HiQNet.DirectInject.HiQNetDirectInject.StartTransmission);
+                _pending = start > Array.LastIndexOf(data, HiQNet.DirectInject.HiQNetDirectInject.EndTransmission) ? data.Skip(start).ToArray() : new byte[0];
                 var commands = HiQNetUtilities.SplitMessages(data, data.Length);
 
                 foreach (var command in commands)
