@@ -249,9 +249,10 @@ namespace PRILALIO.Controls.DeviceIPs
                     {
 						// UpdateDevice reloads the list and replaces SelectedItem.
 						// ChangeHardwareIPs therefore takes both addresses from _SavedIP and the
-						// text box, not from the selection.
-						UpdateDevice((Device)lvDevices.SelectedItem);
-                        ChangeHardwareIPs(_SavedIP, ((TextBox)sender).Text);
+						// text box, not from the selection. The hardware moves only when the server
+						// took the new IP.
+						if (UpdateDevice((Device)lvDevices.SelectedItem))
+                            ChangeHardwareIPs(_SavedIP, ((TextBox)sender).Text);
                     }
                     else
                     {
@@ -342,11 +343,12 @@ namespace PRILALIO.Controls.DeviceIPs
                 {
                     if (MessageBox.Show(Converters.UITextLookupConverter.GetText("DeviceIPs_TypeChange"), Converters.UITextLookupConverter.GetText("DeviceIPs_InUse"), MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
-                        // Hardware attached to this IP is detached (IP set to "") before the
-                        // update. The selection is read here, before UpdateDevice refreshes the
-                        // list.
-                        ChangeHardwareIPs(((Device)lvDevices.SelectedItem).IP, "");
-						UpdateDevice((Device)lvDevices.SelectedItem);
+                        // Hardware attached to this IP is detached (IP set to "") once the
+                        // server took the update. The selection is read here, before UpdateDevice
+                        // refreshes the list.
+                        Device changed = (Device)lvDevices.SelectedItem;
+						if (UpdateDevice(changed))
+                            ChangeHardwareIPs(changed.IP, "");
                     }
                     else
                     {
@@ -436,9 +438,7 @@ namespace PRILALIO.Controls.DeviceIPs
 
             if (result == MessageBoxResult.Yes)
             {
-                // Hardware is detached before the server call. It stays detached even when the
-                // removal fails or the server is disconnected.
-                ChangeHardwareIPs(((Device)lvDevices.SelectedItem).IP, "");
+                // Hardware is detached only once the server has removed the device.
                 int index = lvDevices.SelectedIndex;
                 if (index >= 0)
                 {
@@ -448,6 +448,7 @@ namespace PRILALIO.Controls.DeviceIPs
                         result2 = PRILALIOSocketClient.RemoveDevice(_MainData.ConnectedServer, _LOG, _ALLDevices[index]);
                         if (result2)
                         {
+                            ChangeHardwareIPs(_ALLDevices[index].IP, "");
                             // The log reads _ALLDevices[index] before Refresh_Click replaces the
                             // collection.
                             _LOG.addInfoLogEvent("DeviceIPs_Device_Delete_Successful", " IP: " + _ALLDevices[index].IP);
@@ -564,13 +565,13 @@ namespace PRILALIO.Controls.DeviceIPs
 		/// <summary>
 		/// Sends the device to the server when connected, closes the add form and reloads the list.
 		/// Callers must read lvDevices.SelectedItem before calling this, because the reload
-		/// replaces it.
+		/// replaces it. Returns whether the server took the update.
 		/// </summary>
-		private void UpdateDevice(Device updatedDevice)
+		private bool UpdateDevice(Device updatedDevice)
         {
+            bool result = false;
             if (_MainData.Connected)
             {
-                bool result = false;
                 result = Networking.PRILALIOSocketClient.UpdateDevice(_MainData.ConnectedServer, _LOG, updatedDevice);
                 if (!result)
                 {
@@ -587,6 +588,7 @@ namespace PRILALIO.Controls.DeviceIPs
             pnlNew.Visibility = Visibility.Collapsed;
 			
             this.Refresh_Click(this, new RoutedEventArgs());
+            return result;
         }
 
         /// <summary>
