@@ -138,10 +138,10 @@ namespace PRILALIO.Controls.ScheduleUI
 
 			for (int i = 0; i < _PRILALIO.PDXDSPs.Count; i++)
 			{
+				if(_PRILALIO.PDXDSPs[i].Inputs == null)
+					_PRILALIO.PDXDSPs[i].Inputs = new ObservableCollection<AudioInput>();
 				foreach (AudioInput ai in _PRILALIO.PDXDSPs[i].Inputs)
 				{
-					if(_PRILALIO.PDXDSPs[i].Inputs == null)
-						_PRILALIO.PDXDSPs[i].Inputs = new ObservableCollection<AudioInput>();
 					_scheduleAction.AudioInputs.Add(ai);
 				}
 			}
@@ -490,6 +490,7 @@ namespace PRILALIO.Controls.ScheduleUI
 				// Validate is called a second time here to get the result for the error window.
 				ValidationErrorWindow _ValidationWindow = new ValidationErrorWindow(_scheduleAction.Validate(_Schedule.IsEmergency));
 				_ValidationWindow.ShowDialog();
+				return;
 			}
 			else
 			{
