@@ -95,14 +95,14 @@ namespace PRILALIO.Controls.MessagesUI
             if (d.ShowDialog().IsTrue())
             {
                 _NewAudioFile.FileName = d.FileName;
-                // Name, extension and folder are filled in only when no name is set yet, so a name
-                // the caller already supplied is kept even when a different file is picked.
+                // The name is filled in only when no name is set yet, so a name the caller already
+                // supplied is kept even when a different file is picked.
                 if (String.IsNullOrEmpty(_NewAudioFile.Name))
                 {
                     _NewAudioFile.Name = Path.GetFileName(d.FileName);
-                    _NewAudioFile.FileExtension = Path.GetExtension(d.FileName);
-                    _NewAudioFile.FilePath = Path.GetDirectoryName(d.FileName);
                 }
+                _NewAudioFile.FileExtension = Path.GetExtension(d.FileName);
+                _NewAudioFile.FilePath = Path.GetDirectoryName(d.FileName);
                 try
                 {
                     this.Cursor = Cursors.Wait;
