@@ -958,10 +958,10 @@ namespace PRILALIO.SystemControl
                         if(dfn.DialogResult == true)
                         {
                             _PRILALIO.IsDirty = false;
+                            _LOG.addInfoLogEvent("Log_System_Saved_To_Network");
+                            _Data.Synced = true;
                         }
                         _Data.IsLicensed = PRILALIOSocketClient.Licensed(_Data.ConnectedServer, _LOG);
-                        _LOG.addInfoLogEvent("Log_System_Saved_To_Network");
-                        _Data.Synced = true;
                     }
                 }
                 else
@@ -973,10 +973,10 @@ namespace PRILALIO.SystemControl
                     if (dfn.DialogResult == true)
                     {
                         _PRILALIO.IsDirty = false;
+                        _LOG.addInfoLogEvent("Log_System_Saved_To_Network");
+                        _Data.Synced = true;
                     }
                     _Data.IsLicensed = PRILALIOSocketClient.Licensed(_Data.ConnectedServer, _LOG);
-                    _LOG.addInfoLogEvent("Log_System_Saved_To_Network");
-                    _Data.Synced = true;
                 }
                 
 
