@@ -140,11 +140,10 @@ namespace HiQnetServer.Interop
                 IntPtr pFrame;
                 unsafe
                 {
+                    // The array stays pinned until the frame has been sent.
                     fixed (byte* pbytes = bytes)
                     {
                         pFrame = new IntPtr(pbytes);
-                    }
-                }
 
                 ushort nodeaddy = BuildUshortNodeAddress(_server.HiQnetAddress);
                 uint ipaddy = BuildUintIpAddress(_server.IPAddress);
@@ -164,6 +163,8 @@ namespace HiQnetServer.Interop
                 frInfo.nodeAddressTarget = destnodeadd;
 
                 _interopclient.SendHiQnetFrame(ref frInfo);
+                    }
+                }
             }
         }
     }
