@@ -220,6 +220,10 @@ namespace PRILALIO.Controls.ParametricEQMonoGraph
                     count++;
                 }
             }
+            // The points left over after the nine bands, the last one for 91 points, sit at the
+            // top frequency.
+            while (count < curve_points)
+                pdFreq[count++] = pdFreqh[8];
         }
 
         private float fCalculateBoost(double dFreq, float[] fCoefficients)
