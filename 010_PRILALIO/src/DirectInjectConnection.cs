@@ -180,6 +180,7 @@ namespace PRILALIO
 
                     //handle combined messages, after the unfinished frame of the last read
                     size += state.Pending;
+                    state.Pending = 0;
                     List<HiQNetDICommand> commands = HiQNetUtilities.SplitMessages(state.Buffer, size);
 
                     //keep a frame that has not ended yet for the next read
