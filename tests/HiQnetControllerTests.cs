@@ -155,6 +155,18 @@ namespace Tests
             try
             {
                 Assert.NotNull(_server.Device.WaitFor(m => IsSet(m, "0042" + GPZDisplayAddresses.Quiescent, 1)));
+
+                // A zone disabled again after the panel went quiescent is shown again.
+                Func<string, int> shown = address => _server.Device.Messages().Count(m => IsSet(m, "0042" + address.ToUpper(), 1));
+                int quiescent = shown(GPZDisplayAddresses.Quiescent), disabled = shown(GPZDisplayAddresses.ZoneDisabled);
+                for (int time = 1; time <= 2; time++)
+                {
+                    gpz.AlphaNumericDisplay.EnableDisplayState(GPZDisplayState.ZoneDisabled);
+                    Assert.True(Wait.Until(() => shown(GPZDisplayAddresses.ZoneDisabled) == disabled + time, 2000));
+                    gpz.AlphaNumericDisplay.RemoveDisplayState(GPZDisplayState.ZoneDisabled);
+                    Assert.True(Wait.Until(() => shown(GPZDisplayAddresses.Quiescent) == quiescent + time, 6000));
+                }
+
                 gpz.AlphaNumericDisplay.EnableDisplayState(GPZDisplayState.FuseFault);
                 Assert.NotNull(_server.Device.WaitFor(m => IsSet(m, "0042" + GPZDisplayAddresses.FuseFault, 1)));
 

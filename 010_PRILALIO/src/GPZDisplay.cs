@@ -40,7 +40,7 @@ namespace PRILALIO
         private volatile GPZDisplayState _currentPanelMessage;
         /// <summary>
         /// Rebuilt on every Start for the given panel address. Every state the display thread looks
-        /// up must have an entry here, or the lookup throws and that loop pass is skipped.
+        /// up must have an entry here, or the lookup throws and the rest of that loop pass is skipped.
         /// </summary>
         private Dictionary<GPZDisplayState, Schedule> _displayMessages;
         private Schedule _SwitchDisplay;
@@ -158,6 +158,7 @@ namespace PRILALIO
 
                         _currentPanelMessage = GPZDisplayState.Quiescent;
                         displayQuiescent = true;
+                        alreadyDisplaying = false;
                     }
                     else if (_activeSystemStates.Count > 0)
                     {
@@ -210,7 +211,8 @@ namespace PRILALIO
                 } 
                 catch
                 {
-                    // do nothing, catch to prevent unhandled processor faulted state
+                    // catch to prevent unhandled processor faulted state, and wait as a pass does
+                    Thread.Sleep(500);
                 }
             }
         }
