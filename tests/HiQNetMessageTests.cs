@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using EvdeRex.HiQNet.Core;
 using EvdeRex.HiQNet.Core.DataTypes;
@@ -109,6 +110,13 @@ namespace Tests
                 Assert.Equal(2, c.StateVariable);
                 Assert.Equal("0000001a", c.Data);
             });
+
+            // The escape byte is escaped on the way out too, so a 0x1B in the data comes back whole.
+            var body = new List<byte> { (byte)DICommandType.SetStateVariable, 0, 1, 2, 3, 2, 3, 0, 2, 0, 0, 0, 0x1B };
+            var frame = new List<byte> { HiQNetDirectInject.StartTransmission };
+            frame.AddRange(HiQNetDirectInject.CheckForEscapeCharacters(body));
+            frame.Add(HiQNetDirectInject.EndTransmission);
+            Assert.Equal("0000001b", Assert.Single(HiQNetDirectInject.SplitMessages(frame.ToArray(), frame.Count)).Data);
         }
     }
 }

@@ -106,17 +106,17 @@ namespace HiQNet.DirectInject
         }
 
         /// <summary>
-        /// Only the start and end markers are escaped. The escape byte itself goes out unchanged.
+        /// The start and end markers and the escape byte itself are escaped.
         /// </summary>
         public static List<byte> CheckForEscapeCharacters(List<byte> BaseBytes)
         {
             List<byte> Result = new List<byte>();
             foreach (byte b in BaseBytes)
             {
-                if (b == EndTransmission || b == StartTransmission)
+                if (b == EndTransmission || b == StartTransmission || b == EscapeCharacter)
                 {
                     Result.Add(EscapeCharacter);
-                    // 0x02 goes out as 1B 82, and 0x03 goes out as 1B 83.
+                    // 0x02 goes out as 1B 82, 0x03 as 1B 83, and 0x1B as 1B 9B.
                     Result.Add((byte)(b + 0x80));
                 }
                 else
