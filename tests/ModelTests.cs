@@ -125,6 +125,13 @@ namespace Tests
             Assert.Contains("<OutputInfoList><PRILALIO.PRILALIOObject+OutputInfo>", zoneXml);
             Assert.Contains("<Name>System Output 4</Name>", zoneXml);
             Assert.Equal(4, zoneXml.Split(new[] { "<PRILALIO.PRILALIOObject+OutputInfo>" }, StringSplitOptions.None).Length - 1);
+
+            // A name with markup characters is escaped, and the text loads as the wizard loads it.
+            var design = BuildDesign();
+            design.Zones[0].Name = "Hall & <Bar>";
+            var document = new System.Xml.XmlDocument();
+            document.LoadXml(design.getXMLString().Replace("+", "."));
+            Assert.Equal("Hall & <Bar>", document.SelectSingleNode("//PRILALIO.Zone/Name").InnerText);
         }
     }
 

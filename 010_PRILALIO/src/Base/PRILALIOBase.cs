@@ -173,7 +173,7 @@ namespace PRILALIO.Base
                         case "System.Boolean":
                             try
                             {
-                                sb.Append(String.Format("<{0}>{1}</{0}>", p.Name, p.GetValue(this, null)));
+                                sb.Append(String.Format("<{0}>{1}</{0}>", p.Name, System.Security.SecurityElement.Escape(p.GetValue(this, null).ToString())));
                             }
                             catch
                             { }
@@ -184,7 +184,7 @@ namespace PRILALIO.Base
                             for (int i = 0; i < sl.Length; i++)
                             {
                                 string gPDATA = sl[i];
-                                sb.Append(string.Format("<{0}-ITEM>{1}</{0}-ITEM>", p.Name, gPDATA.ToString()));
+                                sb.Append(string.Format("<{0}-ITEM>{1}</{0}-ITEM>", p.Name, System.Security.SecurityElement.Escape(gPDATA)));
                             }
                             sb.Append(String.Format("</{0}>", p.Name));
                             break;
