@@ -12,8 +12,8 @@ using System.Threading;
 namespace HiQnetServer
 {
     /// <summary>
-    /// Accepts TCP connections on port 3804, reads the bytes already buffered on each one, and
-    /// passes them to the parser as one command.
+    /// Accepts TCP connections on port 3804, reads the bytes sent on each one, and passes them to
+    /// the parser as one command.
     /// </summary>
     public class HiQnetTcpListener
     {
@@ -91,17 +91,20 @@ namespace HiQnetServer
                 {
                     int numbytes;
                     byte[] bytes = new byte[buffersize];
+                    byte[] received;
 
-                    // The loop ends as soon as nothing is buffered, so only bytes already received
-                    // at that moment reach the parser.
-                    while (stream.DataAvailable)
+                    // The first read waits for the data. Reading goes on while more is buffered, or
+                    // until the bytes reach the message length in the header (bytes 2 to 5).
+                    do
                     {
                         numbytes = stream.Read(bytes, 0, bytes.Length);
 
                         // Only the first numbytes bytes of each read are kept, because the same
                         // 1024-byte buffer is reused on every pass.
                         bigbytelist.Add(bytes.GetRange(0, numbytes));
+                        received = bigbytelist.GenerateCommandFromList();
                     }
+                    while (numbytes > 0 && (stream.DataAvailable || received.Length < 6 || received.Length < new EvdeRex.HiQNet.Core.DataTypes.ULONG(received.GetRange(2, 4)).Value));
                 }
 
                 _parser.Parse(bigbytelist.GenerateCommandFromList());
