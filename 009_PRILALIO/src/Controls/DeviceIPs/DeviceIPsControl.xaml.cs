@@ -378,13 +378,15 @@ namespace PRILALIO.Controls.DeviceIPs
             {
                 if (_MainData.Connected)
                 {
-                    // _SavedDHCPEnabled moves only after the server accepts the change. When not
-                    // connected, a Yes changes nothing else.
+                    // _SavedDHCPEnabled moves only after the server accepts the change. When the
+                    // server refuses it, or none is connected, the checkbox goes back.
                     if (PRILALIOSocketClient.EnableDHCP(_MainData.ConnectedServer, _LOG, DHCPEnabled) == false)
-                        return;
+                        DHCPEnabled = _SavedDHCPEnabled;
                     else
                         _SavedDHCPEnabled = DHCPEnabled;
                 }
+                else
+                    DHCPEnabled = _SavedDHCPEnabled;
             }
             else
             {
@@ -669,23 +671,23 @@ namespace PRILALIO.Controls.DeviceIPs
         }
 
         /// <summary>
-        /// Returns the first dash-separated or plain 12-digit MAC found anywhere in the input, or
-        /// an empty string when neither form is found.
+        /// Returns the input, trimmed, when the whole of it is a dash-separated or plain 12-digit
+        /// MAC, or an empty string when it is neither.
         /// </summary>
         private static string IsValidMAC(string macAddress)
         {
             string valid = "";
 
-            Regex macPattern = new Regex(@"([0-9a-fA-F][0-9a-fA-F]-){5}([0-9a-fA-F][0-9a-fA-F])", RegexOptions.IgnoreCase);
-            Match match = macPattern.Match(macAddress);
+            Regex macPattern = new Regex(@"^([0-9a-fA-F][0-9a-fA-F]-){5}([0-9a-fA-F][0-9a-fA-F])$", RegexOptions.IgnoreCase);
+            Match match = macPattern.Match(macAddress.Trim());
             valid = match.Groups[0].Value;
             // Six hex pairs plus five dashes give 2 × 6 + 5 = 17 characters, for example
             // 00-1A-2B-3C-4D-5E.
             if (valid.Length == 17)
                 return valid;
 
-            macPattern = new Regex(@"([0-9a-fA-F][0-9a-fA-F]){5}([0-9a-fA-F][0-9a-fA-F])", RegexOptions.IgnoreCase);
-            match = macPattern.Match(macAddress);
+            macPattern = new Regex(@"^([0-9a-fA-F][0-9a-fA-F]){5}([0-9a-fA-F][0-9a-fA-F])$", RegexOptions.IgnoreCase);
+            match = macPattern.Match(macAddress.Trim());
             valid = match.Groups[0].Value;
             // Six hex pairs without separators give 12 characters, for example 001A2B3C4D5E.
             if (valid.Length == 12)
