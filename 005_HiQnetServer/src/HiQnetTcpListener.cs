@@ -83,6 +83,7 @@ namespace HiQnetServer
             tcpClientConnected.Set();
 
             List<byte[]> bigbytelist = new List<byte[]>();
+            byte[] received;
 
             try
             {
@@ -91,7 +92,6 @@ namespace HiQnetServer
                 {
                     int numbytes;
                     byte[] bytes = new byte[buffersize];
-                    byte[] received;
 
                     // The first read waits for the data. Reading goes on while more is buffered, or
                     // until the bytes reach the message length in the header (bytes 2 to 5).
@@ -107,7 +107,7 @@ namespace HiQnetServer
                     while (numbytes > 0 && (stream.DataAvailable || received.Length < 6 || received.Length < new EvdeRex.HiQNet.Core.DataTypes.ULONG(received.GetRange(2, 4)).Value));
                 }
 
-                _parser.Parse(bigbytelist.GenerateCommandFromList());
+                _parser.Parse(received);
             }
             catch (Exception)
             {
