@@ -27,6 +27,8 @@ namespace Tests
         public HiQnetDevicePeer()
         {
             _listener = new TcpListener(IPAddress.Loopback, 3804);
+            // A connection that HQ's listener closed may still wait out its TIME_WAIT on this port.
+            _listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             _listener.Start();
         }
 
